@@ -1,0 +1,12 @@
+namespace MelmeNia.Data
+{
+  /// <summary>
+  /// Axes along which content is centred; eBoth centres on both axes at once.
+  /// </summary>
+  public enum ECenterMode
+  {
+    eBoth,
+    eVertically,
+    eHorizontally
+  }
+}
