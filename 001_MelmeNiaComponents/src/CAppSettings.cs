@@ -54,6 +54,7 @@ namespace MelmeNia.Components
 		/// Lazy single instance without locking; two threads calling this for the first time
 		/// together could each build one.
 		/// </summary>
+		private CAppSettings() : base(@"MelmeNia_AppSettings.xml") { }
 		public static CAppSettings GetInstance()
 		{
 			if (sp_Instance == null)
@@ -143,18 +144,18 @@ namespace MelmeNia.Components
 		//3D objects
 		public int p_nTexturesQuality
 		{
-			get { return ReadInt(@"3DObjects", @"TexturesQuality", 2); }
-			set { WriteInt(@"3DObjects", @"TexturesQuality", value); }
+			get { return ReadInt(@"Objects3D", @"TexturesQuality", 2); }
+			set { WriteInt(@"Objects3D", @"TexturesQuality", value); }
 		}
 		public int p_nSaveImageMode
 		{
-			get { return ReadInt(@"3DObjects", @"SaveImageMode", 1); }
-			set { WriteInt(@"3DObjects", @"SaveImageMode", value); }
+			get { return ReadInt(@"Objects3D", @"SaveImageMode", 1); }
+			set { WriteInt(@"Objects3D", @"SaveImageMode", value); }
 		}
 		public int p_nMultisamplingFactor
 		{
-			get { return ReadInt(@"3DObjects", @"MultisamplingFactor", 0); }
-			set { WriteInt(@"3DObjects", @"MultisamplingFactor", value); }
+			get { return ReadInt(@"Objects3D", @"MultisamplingFactor", 0); }
+			set { WriteInt(@"Objects3D", @"MultisamplingFactor", value); }
 		}
 		//Libraries
 		public string p_sFolder_LibraryTiles

@@ -16,6 +16,7 @@ namespace MelmeNia.Components
 		private static CGUISettings sp_Instance = null;
 		#endregion
 		#region public methods
+		private CGUISettings() : base(@"MelmeNia_GUISettings.xml") { }
 		public static CGUISettings GetInstance()
 		{
 			if (sp_Instance == null)

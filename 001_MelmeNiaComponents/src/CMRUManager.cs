@@ -65,7 +65,7 @@ namespace MelmeNia.Components
 
             m_liUsingList.AddRange(i_liItems.GetRange(0, nCount));
 
-            m_evItemsChanged(m_liUsingList);
+            m_evItemsChanged?.Invoke(m_liUsingList);
         }
 
         private List<string> _GetItems()
@@ -96,7 +96,7 @@ namespace MelmeNia.Components
                 return;
             }
 
-            m_evItemsChanged(m_liUsingList);
+            m_evItemsChanged?.Invoke(m_liUsingList);
         }
 
         private void _RemoveItem(string i_sItem)
@@ -107,7 +107,7 @@ namespace MelmeNia.Components
             {
                 m_liUsingList.RemoveAt(nMRUindex);
 
-                m_evItemsChanged(m_liUsingList);
+                m_evItemsChanged?.Invoke(m_liUsingList);
             }
         }
     }

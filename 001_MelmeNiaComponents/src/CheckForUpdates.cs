@@ -94,7 +94,7 @@ namespace MelmeNia.Components
 			// This can only happen if the name is empty, as nVarNameEnd was moved past it.
 			if (nVarNameStart == nVarNameEnd)
 			{
-				ExceptionLog.WriteToLog(StringTable.cp(1527535493) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
+				LogEx.Log(StringTable.cp(1527535493) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
 				return false;
 			}
 
@@ -103,7 +103,7 @@ namespace MelmeNia.Components
 			// name; anything else is logged and refused.
 			if (arrValues.Length != 3)
 			{
-				ExceptionLog.WriteToLog(StringTable.cp(1527535493) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
+				LogEx.Log(StringTable.cp(1527535493) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
 				return false;
 			}
 
@@ -111,7 +111,7 @@ namespace MelmeNia.Components
 			// An empty value is logged and refused; o_sVarValue still holds the empty text.
 			if (o_sVarValue == string.Empty)
 			{
-				ExceptionLog.WriteToLog(StringTable.cp(1527533641) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
+				LogEx.Log(StringTable.cp(1527533641) + i_sCFUInfo + StringTable.cp(1527533649) + i_sVarName);
 				return false;
 			}
 
@@ -162,7 +162,7 @@ namespace MelmeNia.Components
 			}
 			catch (Exception e)
 			{
-				ExceptionLog.WriteToLog(string.Format(StringTable.cp(1527533595), i_sVersion, e.ToString()));
+				LogEx.Log(string.Format(StringTable.cp(1527533595), i_sVersion, e.ToString()));
 			}
 
 			return i_nReturnDefaultValue;

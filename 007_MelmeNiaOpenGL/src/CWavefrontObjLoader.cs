@@ -176,28 +176,28 @@ namespace MelmeNia.OpenGL
         // 3, 4). See get_floats.
         get_floats(i_sLine, 3, ref newVertex.m_fX, ref newVertex.m_fY, ref newVertex.m_fZ);
 
-      i_oOut3DObj.m_liVertices.Add(newVertex);
+      i_oOut3DObj.itGeometricVertices.Add(newVertex);
     }
 
 
     //##############################################################################
     private void read_texture_vertex(CObject3D i_oOut3DObj, string i_sLine)
     {
-      CTextureVertex  texVertex = new CTextureVertex();
+      CTextureVertex  texVertex = new CTextureVertex(0f, 0f, 0f);
         // One value is enough. "vt 0.5 0.25" sets u and v and leaves w at its default.
         get_floats(i_sLine, 1, ref texVertex.m_fU, ref texVertex.m_fV, ref texVertex.m_fW);
 
-      i_oOut3DObj.m_liTexturesVertices.Add(texVertex);
+      i_oOut3DObj.itTextureVertices.Add(texVertex);
     }
 
 
     //##############################################################################
     private void read_normal_vector(CObject3D i_oOut3DObj, string i_sLine)
     {
-      CVector3D   normalVec = new CVector3D();
+      CVector3D   normalVec = new CVector3D(0f, 0f, 0f);
         get_floats(i_sLine, 3, ref normalVec.m_fI, ref normalVec.m_fJ, ref normalVec.m_fK);
 
-      i_oOut3DObj.m_liNormalVectors.Add(normalVec);
+      i_oOut3DObj.itNormalVectors.Add(normalVec);
     }
 
 
@@ -224,7 +224,7 @@ namespace MelmeNia.OpenGL
         // The face takes the material from the last usemtl, or the shared default if none has been
         // seen yet.
         newFace.m_oMaterial           = m_oLastMtl != null ? m_oLastMtl : CMaterial.def_oDefaultMaterial; // from last usemtl
-      i_oOut3DObj.m_liFaces.Add(newFace);
+      i_oOut3DObj.itFaces.Add(newFace);
 
       CFaceVertex faceVertex                    = new CFaceVertex();
         faceVertex.m_nIdxGeometricVertex        = bGeomVertex ? int.Parse(arrOutwardValues[0]) : faceVertex.m_nIdxGeometricVertex;
@@ -310,7 +310,7 @@ namespace MelmeNia.OpenGL
               curMaterial.m_sName   = get_file_path_from_line(sStreamLine);
               // A later newmtl with the same name replaces the earlier entry. Faces that already
               // use the old object keep it.
-              i_oOut3DObj.m_dicMtlLibs[curMaterial.m_sName]   = curMaterial;
+              i_oOut3DObj.itMaterials[curMaterial.m_sName]   = curMaterial;
               continue;
             }
 
@@ -394,9 +394,9 @@ namespace MelmeNia.OpenGL
     private void read_material_name(CObject3D i_oOut3DObj, string i_sLine)
     {
       string sMatName = get_file_path_from_line(i_sLine);
-      if (i_oOut3DObj.m_dicMtlLibs.ContainsKey(sMatName))
+      if (i_oOut3DObj.itMaterials.ContainsKey(sMatName))
       {
-        m_oLastMtl  = i_oOut3DObj.m_dicMtlLibs[sMatName];
+        m_oLastMtl  = i_oOut3DObj.itMaterials[sMatName];
       }
       else
       {
