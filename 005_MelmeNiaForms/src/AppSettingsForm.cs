@@ -265,10 +265,10 @@ namespace MelmeNia.Forms {
             m_sOldLanguage = BaseForm.sm_oAppSettings.p_sLanguage;
             // The combo box order is fixed: index 0 is Slovak and index 1 is English. Any other
             // stored language, including an empty one, shows Slovak, and OK will then save Slovak.
-            if (string.Compare(m_sOldLanguage, CAppSettings.def_sLanguageSlovak, true) == 0) {
+            if (string.Compare(m_sOldLanguage, CAppSettings.def_sLanguage_PL, true) == 0) {
                 cbLanguage.SelectedIndex = 0;
             }
-            else if (string.Compare(m_sOldLanguage, CAppSettings.def_sLanguageEnglish, true) == 0) {
+            else if (string.Compare(m_sOldLanguage, CAppSettings.def_sLanguage_EN, true) == 0) {
                 cbLanguage.SelectedIndex = 1;
             }
             else {
@@ -398,11 +398,11 @@ namespace MelmeNia.Forms {
             //localization            
             string sNewLanguage = m_sOldLanguage;
             if (cbLanguage.SelectedIndex == 0) {
-                sNewLanguage = CAppSettings.def_sLanguageSlovak;
+                sNewLanguage = CAppSettings.def_sLanguage_PL;
                 BaseForm.sm_oAppSettings.p_sLanguage = sNewLanguage;
             }
             else if (cbLanguage.SelectedIndex == 1) {
-                sNewLanguage = CAppSettings.def_sLanguageEnglish;
+                sNewLanguage = CAppSettings.def_sLanguage_EN;
                 BaseForm.sm_oAppSettings.p_sLanguage = sNewLanguage;
             }
             
@@ -600,7 +600,7 @@ namespace MelmeNia.Forms {
         /// </summary>
         private void BackgroundWork_DoBackup(BackgroundWorker i_oBackgroundWorker, List<CBackupInfo> i_liBackupInfos) {
             try {
-                i_oBackgroundWorker.ReportProgress(i_liBackupInfos.Count, Defs.EBackgroundWorkerState.eBegin);       
+                i_oBackgroundWorker.ReportProgress(i_liBackupInfos.Count, Defs.EBackgroundWorkerState.eStart);       
                 
                 foreach (CBackupInfo oBackupInfo in i_liBackupInfos) {
                     //copy data to backup location                    
@@ -609,7 +609,7 @@ namespace MelmeNia.Forms {
                     });                    
 
                     //check for cancel                
-                    i_oBackgroundWorker.ReportProgress(0, Defs.EBackgroundWorkerState.eProgress);
+                    i_oBackgroundWorker.ReportProgress(0, Defs.EBackgroundWorkerState.eStep);
                     // On cancel the end report is skipped, and the work returns after the folder
                     // that was being copied.
                     if (i_oBackgroundWorker.CancellationPending) {
@@ -617,7 +617,7 @@ namespace MelmeNia.Forms {
                     }
                 }
 
-                i_oBackgroundWorker.ReportProgress(0, Defs.EBackgroundWorkerState.eEnd);
+                i_oBackgroundWorker.ReportProgress(0, Defs.EBackgroundWorkerState.eStop);
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());

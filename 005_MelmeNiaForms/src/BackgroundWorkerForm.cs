@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using MelmeNia.Core;
-using MelmeNia.Core.Defs;
+using static MelmeNia.Core.Defs;
 
 namespace MelmeNia.Forms
 {
@@ -135,15 +135,15 @@ namespace MelmeNia.Forms
 					// other object, and null UserState fails too. The percentage is read only for
 					// Begin.
 					EBackgroundWorkerState eState = (EBackgroundWorkerState)e.UserState;
-					if (eState == EBackgroundWorkerState.Begin)
+					if (eState == EBackgroundWorkerState.eStart)
 					{
 						m_oProgressSink.ProgressBegin(e.ProgressPercentage);
 					}
-					else if (eState == EBackgroundWorkerState.Step)
+					else if (eState == EBackgroundWorkerState.eStep)
 					{
 						m_oProgressSink.ProgressStep();
 					}
-					else if (eState == EBackgroundWorkerState.End)
+					else if (eState == EBackgroundWorkerState.eStop)
 					{
 						m_oProgressSink.ProgressEnd();
 					}

@@ -149,7 +149,7 @@ namespace MelmeNia.Forms
 			// still open the help form.
 			if (sHelpPage != String.Empty)
 			{
-				HelpForm oHelpForm = new HelpForm(GetHelpTitle(), sHelpPage);
+				HelpForm oHelpForm = new HelpForm(GetHelpTitle(), sHelpPage, true, true);
 				oHelpForm.ShowDialog();
 			}
 		}

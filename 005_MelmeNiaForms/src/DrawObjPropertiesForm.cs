@@ -89,7 +89,7 @@ namespace MelmeNia.Forms
         private List<CDrawObjBase> m_liObjects;
         private PointF m_ptOrigin = new PointF(0, 0);
         private CLibraryItem m_refLibraryItem;
-        private CLibraryItem.EItemType m_eItemType = CLibraryItem.EItemType.Image;
+        private CLibraryItem.EItemType m_eItemType = CLibraryItem.EItemType.eObject;
 
         #endregion
         #region Construction
@@ -136,10 +136,10 @@ namespace MelmeNia.Forms
         /// </summary>
         protected override string GetHelpPage()
         {
-            if (m_eItemType == CLibraryItem.EItemType.UnknownType)
+            if (m_eItemType == CLibraryItem.EItemType.eTile)
                 return "DrawObjProperties.html";
 
-            if (m_eItemType == CLibraryItem.EItemType.Image)
+            if (m_eItemType == CLibraryItem.EItemType.eObject)
                 return "DrawObjProperties_ImageObject.html";
 
             return string.Empty;
@@ -905,7 +905,7 @@ namespace MelmeNia.Forms
             }
 
             // update of the UI according to object type etc.
-            if (liType == CLibraryItem.EItemType.UnknownType)
+            if (liType == CLibraryItem.EItemType.eTile)
             {
                 m_nudObjSizeWidth.Enabled = false;
                 m_nudObjSizeHeight.Enabled = false;
@@ -918,7 +918,7 @@ namespace MelmeNia.Forms
             }
             else
             {
-                if (liType == CLibraryItem.EItemType.Image)
+                if (liType == CLibraryItem.EItemType.eObject)
                 {
                     // The 3D settings stay editable only when all objects share a non-empty 3D
                     // object path.
@@ -926,7 +926,7 @@ namespace MelmeNia.Forms
                         m_pnlTurtleAdvanced.Enabled = false;
 
                     // update of the UI according to image object view
-                    if (oObject.p_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.FrontView)
+                    if (oObject.p_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.eFromWall)
                     {
                         m_lblObjHeight.Text = ResourceManagerEx.GetString("TextObjectHeightWidth") + ":";
                         m_lblObjDistance.Text = ResourceManagerEx.GetString("TextObjectDistanceLength") + ":";
@@ -1006,9 +1006,9 @@ namespace MelmeNia.Forms
             if (bPathEqual && bTypeEqual)
             {
                 // update of the UI according to storage
-                if (liType == CLibraryItem.EItemType.UnknownType)
+                if (liType == CLibraryItem.EItemType.eTile)
                     m_txbGraphicsFile.Text = BaseForm.sm_oAppSettings.GetFriendlyPath_Tiles(liStorage);
-                else if (liType == CLibraryItem.EItemType.Image)
+                else if (liType == CLibraryItem.EItemType.eObject)
                     m_txbGraphicsFile.Text = BaseForm.sm_oAppSettings.GetFriendlyPath_Objects(liStorage);
             }
             else
@@ -1050,9 +1050,9 @@ namespace MelmeNia.Forms
 
             if (bRenderingModeEqual)
             {
-                if (renderMode == CLibraryItem.ERenderingMode.Simple)
+                if (renderMode == CLibraryItem.ERenderingMode.eImage)
                     m_rdbRenderModeSimple.Checked = true;
-                else if (renderMode == CLibraryItem.ERenderingMode.Complex)
+                else if (renderMode == CLibraryItem.ERenderingMode.eObject3D)
                     m_rdbRenderModeComplex.Checked = true;
             }
 
@@ -1128,9 +1128,9 @@ namespace MelmeNia.Forms
 
             object renMode = null;
             if (m_rdbRenderModeSimple.Checked)
-                renMode = CLibraryItem.ERenderingMode.Simple;
+                renMode = CLibraryItem.ERenderingMode.eImage;
             else if (m_rdbRenderModeComplex.Checked)
-                renMode = CLibraryItem.ERenderingMode.Complex;
+                renMode = CLibraryItem.ERenderingMode.eObject3D;
 
             float doObjHeight = (m_nudObjHeight.p_bIsEmpty == false) ? m_nudObjHeight.p_fValue * 10 : float.MinValue;
             float doObjDistance = (m_nudObjDistance.p_bIsEmpty == false) ? m_nudObjDistance.p_fValue * 10 : float.MinValue;

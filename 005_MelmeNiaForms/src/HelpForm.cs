@@ -159,7 +159,7 @@ namespace MelmeNia.Forms
             this.Load += new System.EventHandler(
                                     ( Object o, EventArgs a ) =>
                                     {
-                                        String sLangFolder = String.Format( "{0}\\{1}", m_sHelpFolder, BaseForm.sm_oAppSettings.p_sLanguage );
+                                        String sLangFolder = Path.Combine( m_sHelpFolder, BaseForm.sm_oAppSettings.p_sLanguage );
                                         sLangFolder = Path.Combine( CoreUtils.GetApplicationFolder(), sLangFolder );
 
                                         String sUrl = Path.Combine( sLangFolder, m_sHelpPage );

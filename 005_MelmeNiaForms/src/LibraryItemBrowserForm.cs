@@ -82,7 +82,7 @@ namespace MelmeNia.Forms
 		
 		private void LibraryItemBrowserForm_Load(object sender, EventArgs e)
 		{
-			Browser.p_eLibraryType = CLibraryItem.EItemType.eCategories;
+			Browser.p_eLibraryType = CLibraryItem.EItemType.eTile;
 			Browser.p_sLibraryFolder_Base = m_sLibraryFolder;
 			Browser.p_sLibraryFolder = m_sCurrentFolder;
 			Browser.p_bReadOnly = true;
@@ -200,7 +200,7 @@ namespace MelmeNia.Forms
 			this.Browser.p_bReadOnly = false;
 			this.Browser.p_delEditProperties = null;
 			this.Browser.p_delNewItem = null;
-			this.Browser.p_eLibraryType = MelmeNia.Data.CLibraryItem.EItemType.eCategories;
+			this.Browser.p_eLibraryType = MelmeNia.Data.CLibraryItem.EItemType.eTile;
 			this.Browser.p_fFilterItems_Height = 0F;
 			this.Browser.p_fFilterItems_Width = 0F;
 			resources.ApplyResources(this.HeaderBrowser, "HeaderBrowser");

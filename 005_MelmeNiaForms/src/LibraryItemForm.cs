@@ -124,10 +124,10 @@ namespace MelmeNia.Forms
 
 		protected override string GetHelpPage()
 		{
-			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Tile)
+			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 				return "0000191"; //Library Item Properties - Tile
 
-			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Object)
+			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject)
 				return "0000163"; //Library Item Properties - Object
 
 			return string.Empty;
@@ -154,7 +154,7 @@ namespace MelmeNia.Forms
 
 		private void OnLoad(object sender, System.EventArgs e)
 		{
-			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Tile)
+			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 			{
 				// Tiles have no 3D page and no advanced tile check.
 				m_tabControl.TabPages.Remove(m_pageProperties3D);
@@ -162,7 +162,7 @@ namespace MelmeNia.Forms
 
 				Text = ResourceManagerEx.GetString("FormText_LibraryItemProperties_Tile");
 			}
-			else if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Object)
+			else if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject)
 			{
 				m_pnTileInfo.Visible = false;
 
@@ -191,7 +191,7 @@ namespace MelmeNia.Forms
 			m_numHeight.p_fValue = i_oLibraryItem.p_szSize.Height / 10f;
 
 			//Apply demoware restrictions if needed
-			if(RegistrationManager.sp_bDemoMode && i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Tile)
+			if(RegistrationManager.sp_bDemoMode && i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 			{
 				// Demo tiles are looked up by a path in which the tiles folder is replaced by the
 				// library folder token.
@@ -230,11 +230,11 @@ namespace MelmeNia.Forms
 			m_chWalls.Checked = i_oLibraryItem.p_bWall;
 			m_chFloors.Checked = i_oLibraryItem.p_bFloor;
 
-			if(i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Tile)
+			if(i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 			{
 				m_tbPath.Text = sm_oAppSettings.GetFriendlyPath_Tiles(m_oLibraryItem.p_sItemPath);
 			}
-			else if(i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Object)
+			else if(i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject)
 			{
 				m_tbPath.Text = sm_oAppSettings.GetFriendlyPath_Objects(m_oLibraryItem.p_sItemPath);
 			}
@@ -298,8 +298,8 @@ namespace MelmeNia.Forms
 			// Tag.
 			m_tbPathObject.Tag = sObjectPath;
 
-			m_rdImageAsObject.Checked = (i_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.Ground);
-			m_rdImageAsImage.Checked = (i_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.Screen);
+			m_rdImageAsObject.Checked = (i_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.eFromWall);
+			m_rdImageAsImage.Checked = (i_oLibraryItem.p_eImageObjectView == CLibraryItem.EImageObjectView.eFromFloor);
 
 			OnChanged_3DView(sender, e);
 
@@ -333,7 +333,7 @@ namespace MelmeNia.Forms
 		{
 			string sFolder = Path.GetDirectoryName(m_oLibraryItem.p_sItemPath);
 
-			LibraryItemCopyForm frm = new LibraryItemCopyForm(m_oLibraryItem.p_eItemType, m_sLibraryFolder, sFolder);
+			LibraryItemBrowserForm frm = new LibraryItemBrowserForm(m_sLibraryFolder, sFolder, null);
 
 			DialogResult result = frm.ShowDialog();
 
@@ -359,7 +359,7 @@ namespace MelmeNia.Forms
 		private void OnOK(object sender, System.EventArgs e)
 		{
 			//Demoware restrictions
-			if(RegistrationManager.sp_bDemoMode && m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Tile)
+			if(RegistrationManager.sp_bDemoMode && m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 			{
 				string sLibraryPath = m_oLibraryItem.p_sItemPath.Replace(sm_oAppSettings.p_sFolder_LibraryTiles, cmn.t("_library_folder"));
 				if(DemoDefs.IsDemoTile(sLibraryPath))
@@ -433,20 +433,20 @@ namespace MelmeNia.Forms
 			// An empty object path means the item is rendered from its image.
 			if(m_tbPathObject.Text == string.Empty)
 			{
-				m_oLibraryItem.p_eRenderingMode = CLibraryItem.ERenderingMode.Image;
+				m_oLibraryItem.p_eRenderingMode = CLibraryItem.ERenderingMode.eImage;
 			}
 			else
 			{
-				m_oLibraryItem.p_eRenderingMode = CLibraryItem.ERenderingMode.Object;
+				m_oLibraryItem.p_eRenderingMode = CLibraryItem.ERenderingMode.eObject3D;
 			}
 
 			if(m_rdImageAsObject.Checked)
 			{
-				m_oLibraryItem.p_eImageObjectView = CLibraryItem.EImageObjectView.Ground;
+				m_oLibraryItem.p_eImageObjectView = CLibraryItem.EImageObjectView.eFromWall;
 			}
 			else if(m_rdImageAsImage.Checked)
 			{
-				m_oLibraryItem.p_eImageObjectView = CLibraryItem.EImageObjectView.Screen;
+				m_oLibraryItem.p_eImageObjectView = CLibraryItem.EImageObjectView.eFromFloor;
 			}
 
 			//Advanced
@@ -527,7 +527,7 @@ namespace MelmeNia.Forms
 		{
 			// A throwaway item is used only to reuse GetAreaM2 with the current width, height and
 			// outline. Vertices are set only when the outline has some.
-			CLibraryItem oLibraryItem = new CLibraryItem(CLibraryItem.EItemType.Tile, false, string.Empty, string.Empty);
+			CLibraryItem oLibraryItem = new CLibraryItem(CLibraryItem.EItemType.eTile, false, string.Empty, string.Empty);
 			oLibraryItem.p_szSize = new SizeF(m_numWidth.p_fValue*10f, m_numHeight.p_fValue*10f);
 
 			PointF[] arrVertices = m_oOutline.GetVertices();
@@ -650,7 +650,7 @@ namespace MelmeNia.Forms
 			}
 
 			//Fixed Order Objects
-			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.Object && m_tbPathObject.Text != string.Empty)
+			if(m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject && m_tbPathObject.Text != string.Empty)
 			{
 				m_pnWallFloor.Enabled = false;
 

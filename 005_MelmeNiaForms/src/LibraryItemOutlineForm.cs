@@ -14,6 +14,17 @@ namespace MelmeNia.Forms
     /// </summary>
     public class LibraryItemOutlineForm : BaseForm
     {
+        public LibraryItemOutlineForm()
+        {
+            InitializeComponent();
+        }
+
+        public LibraryItemOutlineForm(SizeF i_szLogicalSize, string i_sOutlineImage, PointF[] i_arrVertices, bool i_bTransparentColorEnabled, Color i_colTransparentColor, int i_nTransparencyLevel, bool i_bReadOnly)
+            : this()
+        {
+            SetOutlineParams(i_szLogicalSize, i_sOutlineImage, i_arrVertices, i_bTransparentColorEnabled, i_colTransparentColor, i_nTransparencyLevel, i_bReadOnly);
+        }
+
         /// <summary>
         /// Forwards everything to the outline view; call this before showing the dialog so the view
         /// has its picture, logical size and starting vertices.

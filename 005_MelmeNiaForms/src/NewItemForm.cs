@@ -11,6 +11,19 @@ namespace MelmeNia.Forms
     /// </summary>
     public class NewItemForm : BaseForm
     {
+        public NewItemForm()
+        {
+            InitializeComponent();
+        }
+
+        public NewItemForm(string i_sTitle, string i_sDescription, string i_sValue)
+            : this()
+        {
+            Text = i_sTitle;
+            m_oLabel.Text = i_sDescription;
+            m_oTextBox.Text = i_sValue;
+        }
+
         public string p_sValue
         {
             // Trimmed, so leading or trailing spaces never reach the caller or the check.

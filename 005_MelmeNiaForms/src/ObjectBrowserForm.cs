@@ -301,7 +301,7 @@ namespace MelmeNia.Forms
 
             // The stored integer is cast to the enum without a range check.
             m_objObjectBrowser.p_eViewMode = (ObjectBrowser.EViewMode)sm_oGUISettings.ReadInt(Name,
-                DefGUI.def_sPrefsKeyObject3DViewMode, (int)ObjectBrowser.EViewMode.FOLDERS_FIRST);
+                DefGUI.def_sPrefsKeyObject3DViewMode, (int)ObjectBrowser.EViewMode.eDetails);
 
 
             // Select object if provided
@@ -316,11 +316,11 @@ namespace MelmeNia.Forms
             // Apply save-image mode from settings
             if (sm_oAppSettings.p_nSaveImageMode == 0)
             {
-                m_obj3DView.p_eSaveImageMode = BaseView3D.ESaveImageMode.SIMPLE;
+                m_obj3DView.p_eSaveImageMode = BaseView3D.ESaveImageMode.FILE;
             }
             else
             {
-                m_obj3DView.p_eSaveImageMode = BaseView3D.ESaveImageMode.EXTENDED;
+                m_obj3DView.p_eSaveImageMode = BaseView3D.ESaveImageMode.CLIPBOARD;
             }
         }
 
@@ -528,9 +528,9 @@ namespace MelmeNia.Forms
             // Only these two modes get a check mark. Any other stored mode leaves both items
             // unchecked.
             bool bListView = m_objObjectBrowser.p_eViewMode ==
-                ObjectBrowser.EViewMode.FILES_ONLY;
+                ObjectBrowser.EViewMode.eList;
             bool bTreeView = m_objObjectBrowser.p_eViewMode ==
-                ObjectBrowser.EViewMode.FOLDERS_FIRST;
+                ObjectBrowser.EViewMode.eDetails;
 
             contextMenu_ListView.Checked = bListView;
             toolStripMenu_TreeView.Checked = bTreeView;
@@ -540,17 +540,17 @@ namespace MelmeNia.Forms
         {
             // The mode is only assigned when it actually changes, so picking the current mode does
             // nothing.
-            if (m_objObjectBrowser.p_eViewMode != ObjectBrowser.EViewMode.FILES_ONLY)
+            if (m_objObjectBrowser.p_eViewMode != ObjectBrowser.EViewMode.eList)
             {
-                m_objObjectBrowser.p_eViewMode = ObjectBrowser.EViewMode.FILES_ONLY;
+                m_objObjectBrowser.p_eViewMode = ObjectBrowser.EViewMode.eList;
             }
         }
 
         private void OnClick_Menu_TreeView(object i_oSender, EventArgs i_oArgs)
         {
-            if (m_objObjectBrowser.p_eViewMode != ObjectBrowser.EViewMode.FOLDERS_FIRST)
+            if (m_objObjectBrowser.p_eViewMode != ObjectBrowser.EViewMode.eDetails)
             {
-                m_objObjectBrowser.p_eViewMode = ObjectBrowser.EViewMode.FOLDERS_FIRST;
+                m_objObjectBrowser.p_eViewMode = ObjectBrowser.EViewMode.eDetails;
             }
         }
 

@@ -94,7 +94,7 @@ namespace MelmeNia.Forms
 				m_nudRoomHeight.Maximum = 1000;
 			}
 
-			m_rvwRoomPreview.p_eMode = RoomView.EMode.room;
+			m_rvwRoomPreview.p_eMode = RoomView.EMode.eReadOnly;
 			m_rvwRoomPreview.p_bVisible_Vertices = false;
 			m_rvwRoomPreview.p_bVisible_Edges = true;
 			m_rvwRoomPreview.p_bVisible_Labels = true;
@@ -685,7 +685,7 @@ namespace MelmeNia.Forms
 			this.m_rvwRoomPreview.p_colPlane = System.Drawing.Color.White;
 			this.m_rvwRoomPreview.p_colEdges = System.Drawing.Color.White;
 			resources.ApplyResources(this.m_rvwRoomPreview, "m_rvwRoomPreview");
-			this.m_rvwRoomPreview.p_eMode = MelmeNia.Controls.RoomView.EMode.room;
+			this.m_rvwRoomPreview.p_eMode = MelmeNia.Controls.RoomView.EMode.eReadOnly;
 			this.m_rvwRoomPreview.Name = "m_rvwRoomPreview";
 			this.m_rvwRoomPreview.TabStop = false;
 			// 

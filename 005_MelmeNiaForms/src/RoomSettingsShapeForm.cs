@@ -266,7 +266,7 @@ namespace MelmeNia.Forms
             // Edit starts unchecked because the dialog starts in floor editing.
             m_oCheckBox_Edit.Checked = false;
             // only pro-version may edit
-            if (RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.Starter)
+            if (RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.eStandard)
             {
                 // Starter licenses cannot reach View, so wall outlines cannot be opened there.
                 m_oCheckBox_Edit.Enabled = false;
@@ -485,7 +485,7 @@ namespace MelmeNia.Forms
         private void On_EditChecked(object i_oObject_Sender, EventArgs i_oEventArgs_Event)
         {
             // only pro-version edits. this should not be necessary, checkbox is disabled
-            if (RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.Starter)
+            if (RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.eStandard)
             {
                 return;
             }
@@ -570,7 +570,7 @@ namespace MelmeNia.Forms
 
                 // In View the floor outline is shown and a selection picks a wall through
                 // On_SelectionChanged instead of moving a vertex.
-                m_oRoomView.p_eMode = RoomView.EMode.CreateVertices;
+                m_oRoomView.p_eMode = RoomView.EMode.eBrowse;
                 m_oRoomView.SetPlaneParams(m_oRoomSettings_Source.p_szRoomDocumentSize,
                     m_oRoomSettings_Source.p_liFloorVertices.ConvertAll<IRoomVertex>(CFloorVertex.def_oFloorVertexToRoomVertex),
                     m_oRoomSettings_Source.p_colWallColor,
@@ -590,7 +590,7 @@ namespace MelmeNia.Forms
             else
             {
                 m_eMode = i_eMode;
-                m_oRoomView.p_eMode = RoomView.EMode.SelectVertices;
+                m_oRoomView.p_eMode = RoomView.EMode.eEdit;
 
                 if (m_eMode == EMode.Floor)
                 {
@@ -1137,7 +1137,7 @@ namespace MelmeNia.Forms
           this.m_oRoomView.p_colPlane = System.Drawing.Color.White;
           this.m_oRoomView.p_delCreateVertex = null;
           this.m_oRoomView.p_delUpdateEdgesLabels = null;
-          this.m_oRoomView.p_eMode = MelmeNia.Controls.RoomView.EMode.SelectVertices;
+          this.m_oRoomView.p_eMode = MelmeNia.Controls.RoomView.EMode.eEdit;
           this.m_oRoomView.p_sShapeLabel = "";
           // 
           // m_oCheckBox_DrawingBackground

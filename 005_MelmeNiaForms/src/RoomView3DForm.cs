@@ -3,7 +3,7 @@ namespace MelmeNia.Forms
     #region Using directives
     using Controls;
     using Core;
-    using Core.Defs;
+    using static Core.Defs;
     using Data;
     using OpenGL;
     using Resources;
@@ -364,7 +364,7 @@ namespace MelmeNia.Forms
             CDrawingSet oFloorDrawing = m_oRoomDocument.GetFloor();
             Size szFloor;
             Brush bJointColor = new SolidBrush(m_oRoomDocument.GetJointColor(oFloorDrawing));
-            Bitmap bmpFloorTexture = oFloorDrawing.RenderToBitmap(nTextureSize, true, bJointColor, EDrawMode.LOAD_3D, out szFloor);
+            Bitmap bmpFloorTexture = oFloorDrawing.RenderToBitmap(nTextureSize, true, bJointColor, EDrawMode.eTexture, out szFloor);
             m_oRoomView3D.p_bmpFloorTexture = bmpFloorTexture;
             // The rendered tiling may fill only part of the bitmap. The ratio gives the used
             // fraction for texture coordinates, for example 200 / 256 = 0.78.
@@ -380,7 +380,7 @@ namespace MelmeNia.Forms
                 // rendering and items with no model path are not shown in 3D.
                 if (oDrawObjLibraryItem == null || oDrawObjLibraryItem.p_bDeleted
                     || oDrawObjLibraryItem.p_sTag != null || !oDrawObjLibraryItem.p_oLibraryItem.p_bVisible3D
-                    || (oDrawObjLibraryItem.p_oLibraryItem.p_eRenderingMode != CLibraryItem.ERenderingMode.BUILT_IN)
+                    || (oDrawObjLibraryItem.p_oLibraryItem.p_eRenderingMode != CLibraryItem.ERenderingMode.eObject3D)
                     || oDrawObjLibraryItem.p_oLibraryItem.p_sObjectPath == string.Empty)
                 {
                     continue;
@@ -411,7 +411,7 @@ namespace MelmeNia.Forms
                 string sFilePath = oDrawObjLibraryItem.p_oLibraryItem.p_sObjectPath;
 
                 // replace project-relative path with app-relative path
-                sFilePath = sFilePath.Replace(Constants.Auxiliary.APP_RELATIVE_LIB_OBJECTS_PATH, sm_oAppSettings.p_sFolder_LibraryObjects3D);
+                sFilePath = sFilePath.Replace(Components.CAppSettings.def_sRelativeFolder_LibraryObjects3D, sm_oAppSettings.p_sFolder_LibraryObjects3D);
                 CObject3D oObject3D = m_oObjLoader.Load(sFilePath, true);
                 if (oObject3D == null)
                 {
@@ -541,7 +541,7 @@ namespace MelmeNia.Forms
                 
                 Size szWall;
                 Brush brJointColor = new SolidBrush(m_oRoomDocument.GetJointColor(oDrawing));
-                Bitmap bmpWallTexture = oDrawing.RenderToBitmap(nTextureSize, true, brJointColor, EDrawMode.LOAD_3D, out szWall);
+                Bitmap bmpWallTexture = oDrawing.RenderToBitmap(nTextureSize, true, brJointColor, EDrawMode.eTexture, out szWall);
                 arrWallTextures[j] = bmpWallTexture;
                 arrWallTextureSizes[j] = new SizeF((float)szWall.Width / bmpWallTexture.Width, (float)szWall.Height / bmpWallTexture.Height);
 
@@ -551,7 +551,7 @@ namespace MelmeNia.Forms
                     CDrawObjLibraryItem oDrawObjLibraryItem = oDrawObjBase as CDrawObjLibraryItem;
                     if (oDrawObjLibraryItem == null || oDrawObjLibraryItem.p_bDeleted
                         || oDrawObjLibraryItem.p_sTag != null || !oDrawObjLibraryItem.p_oLibraryItem.p_bVisible3D
-                        || (oDrawObjLibraryItem.p_oLibraryItem.p_eRenderingMode != CLibraryItem.ERenderingMode.BUILT_IN)
+                        || (oDrawObjLibraryItem.p_oLibraryItem.p_eRenderingMode != CLibraryItem.ERenderingMode.eObject3D)
                         || oDrawObjLibraryItem.p_oLibraryItem.p_sObjectPath == string.Empty)
                     {
                         continue;
@@ -649,7 +649,7 @@ namespace MelmeNia.Forms
                     string sFilePath = oDrawObjLibraryItem.p_oLibraryItem.p_sObjectPath;
 
                     // replace project-relative path with app-relative path
-                    sFilePath = sFilePath.Replace(Constants.Auxiliary.APP_RELATIVE_LIB_OBJECTS_PATH, sm_oAppSettings.p_sFolder_LibraryObjects3D);
+                    sFilePath = sFilePath.Replace(Components.CAppSettings.def_sRelativeFolder_LibraryObjects3D, sm_oAppSettings.p_sFolder_LibraryObjects3D);
                     CObject3D oObject3D = m_oObjLoader.Load(sFilePath, true);
                     if (oObject3D == null)
                     {

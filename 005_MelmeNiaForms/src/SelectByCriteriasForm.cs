@@ -274,7 +274,7 @@ namespace MelmeNia.Forms
 				// The resource key is built from the layer kind plus "Tile" or "Object", chosen by
 				// the licence type, and it is formatted with the count.
 				strMsg = string.Format(ResourceManagerEx.GetString((m_bIsTilesLayer ? "Message.SelTilesByCrit." : "Message.SelObjectsByCrit.")+(
-					RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.LT_FULL
+					RegistrationManager.sp_eLicenseType == RegistrationManager.ELicenseType.eProfessional
 					? "Tile" : "Object")),R.Count);
 			}
 			else
@@ -513,7 +513,7 @@ namespace MelmeNia.Forms
 
 							// The flag passed on is the negation of p_bTransparentColorEnabled.
 							bool bTransparentColorEnabled	= oLibItem.p_oLibraryItem.p_bTransparentColorEnabled == false;
-							bool bIsItemType				= oLibItem.p_oLibraryItem.p_eItemType			== CLibraryItem.EItemType.PanelHorizontalOuter;
+							bool bIsItemType				= oLibItem.p_oLibraryItem.p_eItemType			== CLibraryItem.EItemType.eTile;
                                 
 							Bitmap bitmapPreview = CoreUtils.ScaleBitmapToCenteredSquare(  image			//ORIGINAL BITMAP
                                                             , 64										//SQUARE !!! INTO SQUARE 64x64

@@ -22,7 +22,7 @@ namespace MelmeNia
          private MelmeNia.Controls.HeaderLine m_oHeaderMode;
          private MelmeNia.Data.CRoomDocument m_oRoomDocument = null;
          private MelmeNia.Data.CDrawingSet m_oDrawing = null;
-         private MelmeNia.Data.EDrawMode m_eDrawMode = MelmeNia.Data.EDrawMode.eDM_RoomPlan;
+         private MelmeNia.Data.EDrawMode m_eDrawMode = MelmeNia.Data.EDrawMode.eView;
 
          /// <summary>
          /// Takes the drawing selected at construction time; selecting another drawing later does
@@ -79,7 +79,7 @@ namespace MelmeNia
             // Runs after the saved quality is applied, so a free licence always ends on 512 even
             // if a higher value was remembered.
             if(MelmeNia.Components.RegistrationManager.sp_eLicenseType ==
-               MelmeNia.Components.RegistrationManager.ELicenseType.eFreeware)
+               MelmeNia.Components.RegistrationManager.ELicenseType.eDemo)
             {
                this.m_oRb512.Checked = true;
                this.m_oRb512.Enabled = true;
@@ -156,7 +156,7 @@ namespace MelmeNia
                int iResDPI = 512;
 
                if(MelmeNia.Components.RegistrationManager.sp_eLicenseType ==
-                                            MelmeNia.Components.RegistrationManager.ELicenseType.eFreeware)
+                                            MelmeNia.Components.RegistrationManager.ELicenseType.eDemo)
                {
                   iResDPI = 512;
                }
@@ -175,7 +175,7 @@ namespace MelmeNia
                try
                {
                   System.Drawing.Size oELSize;
-                  MelmeNia.Data.EDrawMode eDrawMode = this.m_oRbEditMode.Checked ? this.m_eDrawMode : MelmeNia.Data.EDrawMode.eDM_BlankBG;
+                  MelmeNia.Data.EDrawMode eDrawMode = this.m_oRbEditMode.Checked ? this.m_eDrawMode : MelmeNia.Data.EDrawMode.eImage;
                   System.Drawing.Bitmap oRenderedBitmap =
                       this.m_oDrawing.RenderToBitmap(iResDPI,
                                               false, 
