@@ -15,7 +15,9 @@ namespace MelmeNia.Components
 		{
 			eDemo,
 			eStandard,
-			eProfessional
+			eProfessional,
+			ltLimitedMicro,
+			ltLimitedTiny
 		};
 		public enum ELicenseStatus
 		{

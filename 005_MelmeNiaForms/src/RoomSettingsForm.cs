@@ -13,6 +13,7 @@ namespace MelmeNia.Forms
 {
 	public class RoomSettingsForm : BaseForm
 	{
+		private const string cHelpName_RoomSettings = "RoomSettings.html";
 		private System.ComponentModel.IContainer components;
 		private Button m_btnOK;
 		private Button m_btnCancel;
