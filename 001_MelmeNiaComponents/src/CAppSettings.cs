@@ -50,11 +50,11 @@ namespace MelmeNia.Components
 			mk_sDefaultLibraryObjects3DFolderPath = CoreUtils.EnsureTrailingBackslash(Path.Combine(sBase, mk_sDefaultLibraryObjects3DFolderPath));
 			mk_sDefaultLibraryJointsFolderPath = CoreUtils.EnsureTrailingBackslash(Path.Combine(sBase, mk_sDefaultLibraryJointsFolderPath));
 		}
+		private CAppSettings() : base(@"MelmeNia_AppSettings.xml") { }
 		/// <summary>
 		/// Lazy single instance without locking; two threads calling this for the first time
 		/// together could each build one.
 		/// </summary>
-		private CAppSettings() : base(@"MelmeNia_AppSettings.xml") { }
 		public static CAppSettings GetInstance()
 		{
 			if (sp_Instance == null)
