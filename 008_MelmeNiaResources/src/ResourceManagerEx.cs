@@ -26,6 +26,10 @@ namespace MelmeNia.Resources {
 			eArrowMove2,
 			eRotate,
 		};
+		/// <summary>
+		/// Image shown for a library item whose file is missing.
+		/// </summary>
+		public const string RESNAME_UNKNOWNFILE = "UnknownFile.png";
 		public static Bitmap GetBitmap(string i_sFileName) { return LoadBitmapImage(i_sFileName); }
 		public static Cursor GetCursor(ECursorType i_eCursorType) {
 			int nIndex = (int)i_eCursorType;
@@ -138,10 +142,9 @@ namespace MelmeNia.Resources {
 				if (pStream != null) {
 					using (StreamReader srReader = new StreamReader(pStream)) {
 						string sLine;
-						// ReadLine drops line breaks, so the returned HTML has all lines joined
-						// with no separators.
+						// ReadLine drops line breaks, so each line gets one back.
 						while ((sLine = srReader.ReadLine()) != null) {
-							sbHtml.Append(sLine);
+							sbHtml.AppendLine(sLine);
 						}
 						pStream.Close();
 						return sbHtml.ToString();
