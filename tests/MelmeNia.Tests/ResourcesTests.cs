@@ -11,10 +11,11 @@ namespace MelmeNia.Tests
 {
 	public class ResourcesTests
 	{
-		// Keys built at run time or held in constants, which no literal call names.
+		// Keys built at run time, chosen in a ternary or held in constants, which no literal call names.
 		private static readonly string[] s_arrBuiltKeys = {
 			"Message.SelTilesByCrit.Tile", "Message.SelTilesByCrit.Object", "Message.SelObjectsByCrit.Tile",
-			"Message.SelObjectsByCrit.Object", "WARNING_TILE_INTERSECTION", "WARNING_TILE_OVER_PLANE_EDGE",
+			"Message.SelObjectsByCrit.Object", "Message.SelTilesByCrit.NoFound", "Message.SelObjectsByCrit.NoFound",
+			"WARNING_TILE_INTERSECTION", "WARNING_TILE_OVER_PLANE_EDGE",
 			"WARNING_TILE_OUTSIDE_PLANE_EDGE", "IDC_DrawingSetNewerDocumentError", "IDD_OptionsPreferences",
 			"C_ROOMDOCSETTINGS_FLOORLABEL",
 		};
