@@ -41,7 +41,7 @@ namespace MelmeNia.Tests
 			Assert.NotSame(oScaled, oManager.GetBitmap(sPath, 8, 6, Color.Transparent));
 		}
 
-		[Fact(Skip = "needs the image iconNoIcon48x48 that the Resources part embeds")]
+		[Fact]
 		public void ImageManager_MissingFile_FallsBackToNoIconImage()
 		{
 			Bitmap oIcon = CImageManager.GetInstance().GetOriginalSizeBitmap(Path.Combine(Path.GetTempPath(), "melmenia-missing.png"));
