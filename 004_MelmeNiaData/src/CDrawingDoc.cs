@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using MelmeNia.Core;
-using MelmeNia.Core.MathUtils;
+using static MelmeNia.Core.MathUtils;
 using MelmeNia.Components;
 using MelmeNia.Resources;
 using Globalization = System.Globalization;
@@ -102,7 +102,7 @@ namespace MelmeNia.Data
 			{
 				// Drawings must be initialized before SelectDrawing fires the change event, so
 				// subscribers see a drawing already bound to this document.
-				oDrawing.Initialize( this );
+				oDrawing.SetDrawingDoc( this );
 				m_diDrawings[oDrawing.p_sDrawingId] = oDrawing;
 			}
 

@@ -171,7 +171,7 @@ namespace MelmeNia.Data
             }
             else if( nVersion > 1 )
             {
-                string sErrorMsg = "Moжно загрузить файл созданный в более новой версии программы";
+                string sErrorMsg = "Нельзя загрузить файл, созданный в более новой версии программы";
                 throw new CRoomDocumentNewerVersionException(sErrorMsg);
             } //if else
         } //ctor
@@ -1259,8 +1259,12 @@ namespace MelmeNia.Data
 
             //get selection's bounding box
             RectangleF rcSelection = new RectangleF( float.MaxValue, float.MaxValue, float.MinValue, float.MinValue );
-            foreach( CDrawObjLibraryItem oDrawObjLibItem in m_liSelectedObjects )
+            foreach( CDrawObjBase oDrawObj in m_liSelectedObjects )
             {
+                CDrawObjLibraryItem oDrawObjLibItem = ( oDrawObj as CDrawObjLibraryItem );
+                if( oDrawObjLibItem == null )
+                    continue;
+
                 rcSelection = RectangleF.Union( rcSelection, oDrawObjLibItem.p_rcBoundingBoxExact );
             } //foreach
 
@@ -1273,7 +1277,7 @@ namespace MelmeNia.Data
 
             PointF ptOffset = PointF.Empty;
 
-            if( i_eCenterMode == ECenterMode.eBothHorAndVert )
+            if( i_eCenterMode == ECenterMode.eBoth )
             {
                 ptOffset = new PointF( ptMedianPoint.X - ptSelectionMedian.X,
                                        ptMedianPoint.Y - ptSelectionMedian.Y );
@@ -1301,8 +1305,12 @@ namespace MelmeNia.Data
             //save state of objects to be moved
             CUndoStep oUndoStep = p_oDrawing.p_oDrawingDoc.p_oUndoManager.CreateUndoStep(this);
 
-            foreach( CDrawObjLibraryItem oDrawObjLibItem in m_liSelectedObjects )
+            foreach( CDrawObjBase oDrawObj in m_liSelectedObjects )
             {
+                CDrawObjLibraryItem oDrawObjLibItem = ( oDrawObj as CDrawObjLibraryItem );
+                if( oDrawObjLibItem == null )
+                    continue;
+
                 CDrawObjBase oMementoObj = oDrawObjLibItem.SaveToMementoObj( null );
                 oUndoStep.AddMementoObject( oMementoObj );
 
@@ -1542,14 +1550,14 @@ namespace MelmeNia.Data
                     }
                     else
                     { //clip
-                        liPoints = MathUtils.ClipPolygon( MathUtils.EClippingType.ePolyPoly_Intersection,
+                        liPoints = MathUtils.ClipPolygon( MathUtils.EClippingType.eIntersection,
                                                           arrPointsOfObj, i_arrClipPolygon, 0 );
 
                         // The outer parts are collected too, so the shape is split rather than
                         // trimmed to the polygon.
                         if( i_bKeepOuterPolygons )
                         {
-                            List<PointF[]> liPoints2 = MathUtils.ClipPolygon( MathUtils.EClippingType.ePolyPoly_Difference,
+                            List<PointF[]> liPoints2 = MathUtils.ClipPolygon( MathUtils.EClippingType.eSubtract,
                                                                               arrPointsOfObj, i_arrClipPolygon, 0 );
                             if( ( liPoints2 != null ) && ( liPoints2.Count > 0 ) )
                             {
@@ -1761,12 +1769,12 @@ namespace MelmeNia.Data
                 }
                 else
                 { //make hole
-                    liPoints = MathUtils.ClipPolygon( MathUtils.EClippingType.ePolyPoly_Difference, arrPointsOfObj,
+                    liPoints = MathUtils.ClipPolygon( MathUtils.EClippingType.eSubtract, arrPointsOfObj,
                                                       arrPointsHole, 0 );
 
                     if( i_bKeepInnerPolygons )
                     {
-                        List<PointF[]> liPoints2 = MathUtils.ClipPolygon( MathUtils.EClippingType.ePolyPoly_Intersection,
+                        List<PointF[]> liPoints2 = MathUtils.ClipPolygon( MathUtils.EClippingType.eIntersection,
                                                                           arrPointsOfObj, arrPointsHole, 0 );
                         if( ( liPoints2 != null ) && ( liPoints2.Count > 0 ) )
                         {
@@ -2419,22 +2427,22 @@ namespace MelmeNia.Data
                 {
                     if( s_bControlPressed )
                     {
-		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_ResizeSEd_ArrowNeswClosedHand );
+		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eArrowMoveClone );
                     }
                     else
                     {
-		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_Half_ArrowNeswClosedHand );
+		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eMove );
                     } //if else
                 }
                 else
                 {
                     if( s_bControlPressed )
                     {
-		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_ResizeSEd_Arrow );
+		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eArrowClone );
                     }
                     else
                     {
-		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_Half_Arrow );
+		                s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eArrowMove );
                     } //if else
                 } //if else
             }
@@ -2442,13 +2450,13 @@ namespace MelmeNia.Data
             {
                 if( s_bControlPressed )
                 {
-		            s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_ResizeNad_Cross );
+		            s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eArrowClone );
                 }
                 else
                 {
                     if( s_bMiddleButtonDown )
                     {
-	                    s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.eCursorCombo_N_ClosedHand );
+	                    s_oCursor = ResourceManagerEx.GetCursor( ResourceManagerEx.ECursorType.ePan );
                     }
                     else
                     {

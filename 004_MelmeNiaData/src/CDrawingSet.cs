@@ -7,7 +7,7 @@ using System.Security.Permissions;
 using System.Collections.Generic;
 
 using MelmeNia.Core;
-using MelmeNia.Core.Defs;
+using static MelmeNia.Core.Defs;
 using MelmeNia.Components;
 using MelmeNia.Resources;
 
@@ -91,7 +91,7 @@ namespace MelmeNia.Data
         {
             foreach( CDrawingLayer oLayer in m_liLayers )
             {
-                oLayer.SetDocument( this );
+                oLayer.f_SetDrawingOwner( this );
 
                 m_dictLayerNames[ oLayer.p_sLayerName ] = oLayer;
             }
@@ -728,7 +728,7 @@ namespace MelmeNia.Data
             m_sRenderStringForDemoMode3 = string.Format( StringDefs.DemoModeWaterMark,
                                                             ProductDefs.GetProductNameAndVersion(),
                                                             ResourceManagerEx.GetString( ResourceIds.IDD_OptionsPreferences ).Amp(),
-                                                            StringDefs.DemoModeWaterMark_URL );
+                                                            ProductDefs.def_sCompanyWWW );
         }
     }
 }

@@ -81,6 +81,15 @@ namespace MelmeNia.Data
     }
 
     /// <summary>
+    /// A corner of a new floor edge, with a new unique wall ID and no label or drawing set yet.
+    /// </summary>
+    /// 
+    public CFloorVertex(PointF i_ptDocPos, float i_fDocWallWidth, float i_fDocWallHeight)
+      : this(Guid.NewGuid().ToString(), string.Empty, i_ptDocPos, i_fDocWallWidth, i_fDocWallHeight, null)
+    {
+    }
+
+    /// <summary>
     /// The CFloorVertex deserialization constructor.
     /// </summary>
     /// 

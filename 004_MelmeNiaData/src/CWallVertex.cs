@@ -25,6 +25,14 @@ namespace MelmeNia.Data
             mh_bEditable = i_bEditable;
         }
 
+        /// <summary>
+        /// A wall corner with a new unique id.
+        /// </summary>
+        public CWallVertex(PointF i_ptDocPos, float i_fDocWallEdgeLen, bool i_bEditable)
+            : this(Guid.NewGuid().ToString(), i_ptDocPos, i_fDocWallEdgeLen, i_bEditable)
+        {
+        }
+
         protected CWallVertex(
             SerializationInfo i_oSerializationInfo,
             StreamingContext i_oStreamingContext)

@@ -1,0 +1,17 @@
+namespace MelmeNia.Data
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Removes the '&amp;' mnemonic markers of a menu or dialog caption ("&amp;&amp;" stays as one
+        /// '&amp;'). Null stays null.
+        /// </summary>
+        public static string Amp( this string i_sCaption )
+        {
+            if( i_sCaption == null )
+                return null;
+
+            return i_sCaption.Replace( "&&", "\u0001" ).Replace( "&", string.Empty ).Replace( '\u0001', '&' );
+        }
+    }
+}
