@@ -1336,8 +1336,10 @@ namespace MelmeNia.Data
             try
             {
                 // The list is placed on the system clipboard and kept there after exit, so its
-                // shapes must be serializable. Clipboard failures are only logged.
-                Clipboard.SetDataObject( m_liSelectedObjects, true );
+                // shapes must be serializable. It is named by its type, which PasteSelectedObjects
+                // asks for, and copied, since Mono keeps only named data and serializes it late.
+                // Clipboard failures are only logged.
+                Clipboard.SetDataObject( new DataObject( typeof( List<CDrawObjBase> ).FullName, new List<CDrawObjBase>( m_liSelectedObjects ) ), true );
             }
             catch( Exception oException )
             {
@@ -1358,7 +1360,7 @@ namespace MelmeNia.Data
             {
                 // The copy comes first. If SetDataObject throws, RemoveSelectedObjects is skipped
                 // and nothing is deleted.
-                Clipboard.SetDataObject( m_liSelectedObjects, true );
+                Clipboard.SetDataObject( new DataObject( typeof( List<CDrawObjBase> ).FullName, new List<CDrawObjBase>( m_liSelectedObjects ) ), true );
                 RemoveSelectedObjects();
             }
             catch( Exception oException )
