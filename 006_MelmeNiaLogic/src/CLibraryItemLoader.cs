@@ -95,15 +95,15 @@ namespace MelmeNia.Logic
 
       string sItemPath = i_sItemPath;
 
-      if (i_eItemType == CLibraryItem.EItemType.Tile)
+      if (i_eItemType == CLibraryItem.EItemType.eTile)
       {
         // Stored paths carry the standard library prefix; swapping it for the user's folder lets
         // one document resolve against any configured library location.
-        sItemPath = i_sItemPath.Replace(CDefsWin.TILE_LIB_BASE_FOLDER, m_oAppSettings.p_sFolder_LibraryTiles);
+        sItemPath = i_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, m_oAppSettings.p_sFolder_LibraryTiles);
       }
-      else if (i_eItemType == CLibraryItem.EItemType.Object)
+      else if (i_eItemType == CLibraryItem.EItemType.eObject)
       {
-        sItemPath = i_sItemPath.Replace(CDefsWin.OBJECT_LIB_BASE_FOLDER, m_oAppSettings.p_sFolder_LibraryObjects);
+        sItemPath = i_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, m_oAppSettings.p_sFolder_LibraryObjects);
       }
       else
       {

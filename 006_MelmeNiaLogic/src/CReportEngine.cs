@@ -64,13 +64,13 @@ namespace MelmeNia.Logic
       // The maximum matches the progress ticks that follow: one after the library update, one per
       // tile and, when checked, one per object.
       int iMaximum = iProgressWork + iTileQuantity + iObjectQuantity;
-      m_oBackgroundWorker.ReportProgress(iMaximum, EBackgroundWorkerState.Start);
+      m_oBackgroundWorker.ReportProgress(iMaximum, EBackgroundWorkerState.eStart);
 
       // Update tiles from library
 
       CUpdateFromLibraryEngine oUpdateFromLibraryEngine = new CUpdateFromLibraryEngine(m_oRoomDocument);
       oUpdateFromLibraryEngine.UdpateTiles();
-      m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.Progress);
+      m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.eStep);
 
       // Create report data
 
@@ -96,7 +96,7 @@ namespace MelmeNia.Logic
           CDrawObjBase oDrawObjBase_Tile_A = arrTileObjects[iTileIndex];
           // A cancelled run returns null, which callers must treat as no report.
           if (m_oBackgroundWorker.CancellationPending) return null;
-          m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.Progress);
+          m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.eStep);
 
           // Check valid tile
 
@@ -159,7 +159,7 @@ namespace MelmeNia.Logic
                 // The polygon difference finds the tile parts beyond the frame; only pieces of at
                 // least 100 square units with three or more points count, so rounding slivers
                 // along a shared edge are ignored.
-                List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.Difference, arrTilePolygon_A, arrFramePolygon, iDigitsAccuracy: 0);
+                List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.eSubtract, arrTilePolygon_A, arrFramePolygon, 0);
 
                 if (liClippedPolygons != null && liClippedPolygons.Count > 0)
                 {
@@ -216,7 +216,7 @@ namespace MelmeNia.Logic
                 if (!oTileRegion_B.IsEmpty(i_oGraphics))
                 {
                   PointF[] arrTilePolygon_B = oDrawObjLibraryItem_Tile_B.p_pathOutline.PathPoints;
-                  List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.Intersection, arrTilePolygon_A, arrTilePolygon_B, iDigitsAccuracy: 0);
+                  List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.eIntersection, arrTilePolygon_A, arrTilePolygon_B, 0);
 
                   if (liClippedPolygons != null && liClippedPolygons.Count > 0)
                   {
@@ -273,7 +273,7 @@ namespace MelmeNia.Logic
             // Check valid object
 
             if (m_oBackgroundWorker.CancellationPending) return null;
-            m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.Progress);
+            m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.eStep);
 
             if (!(oDrawObjBase_Object is CDrawObjLibraryItem oDrawObjLibraryItem_Object) || oDrawObjLibraryItem_Object.p_bDeleted || oDrawObjLibraryItem_Object.p_sTag != null)
             {
@@ -326,7 +326,7 @@ namespace MelmeNia.Logic
                 {
                   // Partial overlaps count only if the shared polygon is at least 100 square units
                   // and has three or more points.
-                  List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.Intersection, arrTilePolygon, arrObjectPolygon, iDigitsAccuracy: 0); // test if object intersection has polygon as big as tile
+                  List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.eIntersection, arrTilePolygon, arrObjectPolygon, 0); // test if object intersection has polygon as big as tile
 
                   if (liClippedPolygons != null && liClippedPolygons.Count > 0)
                   {
@@ -363,7 +363,7 @@ namespace MelmeNia.Logic
 
       // Report progress state to front-end
 
-      m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.Report);
+      m_oBackgroundWorker.ReportProgress(0, EBackgroundWorkerState.eStop);
 
       // Return report data
 
@@ -464,7 +464,7 @@ namespace MelmeNia.Logic
 
       public CTileSum(CLibraryItem i_oLibraryItem_Tile)
       {
-        m_sTileImagePath = i_oLibraryItem_Tile.p_sItemPath.Replace(CDefsWin.TILE_LIB_BASE_FOLDER, m_oAppSettings.p_sFolder_LibraryTiles);
+        m_sTileImagePath = i_oLibraryItem_Tile.p_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, m_oAppSettings.p_sFolder_LibraryTiles);
         m_sTileName = Path.GetFileNameWithoutExtension(m_sTileImagePath);
         // Library sizes are divided by 10, so millimetres become centimetres, e.g. 300 gives 30.
         m_szTileSizeCM = new SizeF((float)i_oLibraryItem_Tile.p_szSize.Width / 10, (float)i_oLibraryItem_Tile.p_szSize.Height / 10);
@@ -512,7 +512,7 @@ namespace MelmeNia.Logic
 
       public CObjectSum(CLibraryItem i_oLibraryItem_Object)
       {
-        m_sObjectImagePath = i_oLibraryItem_Object.p_sItemPath.Replace(CDefsWin.OBJECT_LIB_BASE_FOLDER, m_oAppSettings.p_sFolder_LibraryObjects);
+        m_sObjectImagePath = i_oLibraryItem_Object.p_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, m_oAppSettings.p_sFolder_LibraryObjects);
         m_sObjectName = Path.GetFileNameWithoutExtension(m_sObjectImagePath);
       }
 

@@ -2,6 +2,7 @@
 
 using System;
 using System.Text;
+using System.ComponentModel;
 
 using System.Drawing;
 
@@ -17,6 +18,11 @@ namespace MelmeNia.Logic
 {
 	public class CReportPlanes : CReportEngine
 	{
+		public CReportPlanes( CRoomDocument i_oRoomDocument, BackgroundWorker i_oBackgroundWorker )
+			: base( i_oRoomDocument, i_oBackgroundWorker )
+		{
+		}
+
 		public string GetHtmlReport(Graphics i_oGraphics)
 		{
 			return GetReportPlanes(i_oGraphics);
@@ -71,17 +77,16 @@ namespace MelmeNia.Logic
 				l_sPlanesListHtml.AppendFormat( "<td>{0}</td>", l_oFloorVertex.p_sWallLabel );
 				l_sPlanesListHtml.AppendFormat( "<td>{0:0.00} \u00D7 {1:0.00} {2}&nbsp;=</td>", l_fWidth, l_fHeight, l_sMarker );
 				l_sPlanesListHtml.AppendFormat( "<td>{0:0.00} m<sup>2</sup> {1}</td>", l_fRealPolyAreaM2, l_sMarker );
-				// Only the first row gets the summary cell; its rowspan placeholder is left for
-				// the template to resolve, and the total m2 is filled in after the loop, once
-				// every plane has been summed.
+				// Only the first row gets the summary cell, spanning every plane row; the total
+				// m2 is filled in after the loop, once every plane has been summed.
 				if( l_bIncludeFloorSummary )
 				{
-					l_sPlanesListHtml.AppendFormat( "<td rowspan=\"$$ROW_SPAN$$\" valign=\"center\">{0}<br />{1} m<sup>2</sup></td>", m_oRoomDocument.p_oRoomSettings.p_liFloorVertices.Count, "$$FLOOR_SUMMARY_M2$$" );
+					l_sPlanesListHtml.AppendFormat( "<td rowspan=\"{0}\" valign=\"center\">{0}<br />{1} m<sup>2</sup></td>", m_oRoomDocument.p_oRoomSettings.p_liFloorVertices.Count, "$$FLOOR_SUMMARY_M2$$" );
 					l_bIncludeFloorSummary = false;
 				}
 				l_sPlanesListHtml.Append( "</tr>" );
 			}
-			string l_sRoomSummaryM2 = String.Format( "<tr><td align=\"right\">{0:0.00} m<sup>2</sup></td></tr>", l_fSummaryM2 );
+			string l_sRoomSummaryM2 = String.Format( "{0:0.00}", l_fSummaryM2 );
 			// Must run after the loop, since the placeholder was written before the sum was
 			// complete. With no planes the placeholder is never written and this does nothing.
 			l_sPlanesListHtml.Replace( "$$FLOOR_SUMMARY_M2$$", l_sRoomSummaryM2 );

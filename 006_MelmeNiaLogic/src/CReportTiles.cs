@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
+using System.ComponentModel;
 
 using MelmeNia.Core;
 
@@ -20,6 +21,11 @@ namespace MelmeNia.Logic
 	
 	public class CReportTiles : CReportEngine
 	{
+		public CReportTiles( CRoomDocument i_oRoomDocument, BackgroundWorker i_oBackgroundWorker )
+			: base( i_oRoomDocument, i_oBackgroundWorker )
+		{
+		}
+
 		public string GetHtmlReport(Graphics i_oGraphics)
 		{
 			return this.GetReportDataTiles( i_oGraphics );
@@ -112,17 +118,15 @@ namespace MelmeNia.Logic
 				l_fPacketsDisplayedF = (float)Math.Round( l_fPacketsDisplayedF, 2 );
 				
 				float l_fSumPerPacketPriceF = l_fPacketsDisplayedF * l_fPacketPriceM2;
-				// Adding 0.49 and rounding gives the whole packet count, close to a ceiling.
-				// Example: 3.20 packets gives 3.69, which rounds to 4; exactly 3.00 stays 3. A
-				// fraction of 0.01 or less becomes 3.50, which Math.Round sends to the even
-				// number, so 2.01 becomes 2 but 3.01 becomes 4.
-				float l_fSumPerPacketPriceI = (float)Math.Round( l_fPacketsDisplayedF + 0.49f, 0 ) * l_fPacketPriceM2;
+				// Whole packets are the packet count rounded up: 3.20 and 2.01 packets give 4 and 3;
+				// exactly 3.00 stays 3.
+				float l_fSumPerPacketPriceI = (float)Math.Ceiling( l_fPacketsDisplayedF ) * l_fPacketPriceM2;
 				
 				float l_fUnitQuantityDisplayedF = (float)Math.Round( l_oTileSum.p_fSumTileQuantity, 2 );
 				float l_fUnitAreaDisplayedF = (float)Math.Round( l_oTileSum.p_fSumTileAreaM2, 2 );
 				
 				float l_fSumPerUnitPriceF = l_fUnitQuantityDisplayedF * l_oTileSum.p_fPrice;
-				float l_fSumPerUnitPriceI = (float)Math.Round( l_fUnitQuantityDisplayedF + 0.49f, 0 ) * l_oTileSum.p_fPrice;
+				float l_fSumPerUnitPriceI = (float)Math.Ceiling( l_fUnitQuantityDisplayedF ) * l_oTileSum.p_fPrice;
 				
 				// For tiles sold per packet the totals use the packet figures, otherwise the piece
 				// figures. The first total holds whole-unit prices and the second holds fractional
@@ -155,17 +159,15 @@ namespace MelmeNia.Logic
 				}
 				
 				// When any warning exists, the note markers are cleared and the numbered legend is
-				// inserted. When there are none, the markers are replaced with a literal
-				// "<sup>{0}</sup>". StringBuilder.Replace does not format, so the text "{0}" stays
-				// in the HTML.
+				// inserted. When there are none, the markers hide the note rows.
 				l_oStringBuilder.Replace( "$$TILE_TABLE_TITLE_NOTE$$", String.Empty );
 				l_oStringBuilder.Replace( "$$TILE_TABLE_SUMMARY_NOTE$$", String.Empty );
 				l_oStringBuilder.Replace( "$$TILES_ATTRIBUTES$$", l_sbTileTableAttributes.ToString() );
 			}
 			else
 			{
-				l_oStringBuilder.Replace( "$$TILE_TABLE_TITLE_NOTE$$", "<sup>{0}</sup>" );
-				l_oStringBuilder.Replace( "$$TILE_TABLE_SUMMARY_NOTE$$", "<sup>{0}</sup>" );
+				l_oStringBuilder.Replace( "$$TILE_TABLE_TITLE_NOTE$$", def_sHtmlStyle_Hide );
+				l_oStringBuilder.Replace( "$$TILE_TABLE_SUMMARY_NOTE$$", def_sHtmlStyle_Hide );
 				l_oStringBuilder.Replace( "$$TILES_ATTRIBUTES$$", String.Empty );
 			}
 			
@@ -197,7 +199,7 @@ namespace MelmeNia.Logic
 			}
 			else
 			{
-				l_oStringBuilder.Replace( "$$TILE_TABLE_UNDER_OBJECTS_NOTE$$", "<sup>{0}</sup>" );
+				l_oStringBuilder.Replace( "$$TILE_TABLE_UNDER_OBJECTS_NOTE$$", def_sHtmlStyle_Hide );
 				l_oStringBuilder.Replace( "$$TILE_TABLE_UNDER_OBJECTS$$", String.Empty );
 			}
 			
@@ -224,14 +226,14 @@ namespace MelmeNia.Logic
 				l_fSumTileAreaM2Packets = (float)Math.Round( l_fSumTileAreaM2Packets, 2 );
 				
 				float l_fSumPerPacketPriceF = l_fSumTileAreaM2Packets * l_fPacketPriceM2;
-				float l_fSumPacketsDisplayedI = (float)Math.Round( l_fSumTileAreaM2Packets + 0.49f, 0 );
+				float l_fSumPacketsDisplayedI = (float)Math.Ceiling( l_fSumTileAreaM2Packets );
 				float l_fSumPerPacketPriceI = l_fSumPacketsDisplayedI * l_fPacketPriceM2;
 				
 				float l_fUnitQuantityDisplayedF = (float)Math.Round( l_oTileSum.p_fSumTileQuantity, 2 );
 				float l_fUnitAreaDisplayedF = (float)Math.Round( l_oTileSum.p_fSumTileAreaM2, 2 );
 				
 				float l_fSumPerUnitPriceF = l_fUnitQuantityDisplayedF * l_oTileSum.p_fPrice;
-				float l_fSumUnitQuantityDisplayedI = (float)Math.Round( l_fUnitQuantityDisplayedF + 0.49f, 0 );
+				float l_fSumUnitQuantityDisplayedI = (float)Math.Ceiling( l_fUnitQuantityDisplayedF );
 				float l_fSumPerUnitPriceI = l_fSumUnitQuantityDisplayedI * l_oTileSum.p_fPrice;
 				
 				// A sorted list keeps a row's warning numbers in ascending order. Adding the same
