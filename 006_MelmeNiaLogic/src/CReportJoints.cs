@@ -59,9 +59,9 @@ namespace MelmeNia.Logic
         string sColorTag = string.Format("rgb({0}, {1}, {2})", oJoint.p_colJointColor.R, oJoint.p_colJointColor.G, oJoint.p_colJointColor.B);
         
         oStringBuilderRow_Joint.AppendFormat("<td><div class=\"SpectrumReportSpectrum\"><div style=\"BACKGROUND-COLOR: {0}\">Boja</div></div></td>", sColorTag);
-        oStringBuilderRow_Joint.AppendFormat("<td><div class=\"SpectrumReportSum\">{0:0.00}</div></td>", oJoint.p_fSumJointArea);
         // Weight is shown rounded to whole kilograms with group separators.
         oStringBuilderRow_Joint.AppendFormat("<td><div class=\"SpectrumReportSum\">{0:N0}</div></td>", oJoint.p_fSumJointKG);
+        oStringBuilderRow_Joint.AppendFormat("<td><div class=\"SpectrumReportSum\">{0:0.00}</div></td>", oJoint.p_fSumJointArea);
         oStringBuilderRow_Joint.Append("</tr>");
       }
 

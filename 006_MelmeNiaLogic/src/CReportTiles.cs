@@ -210,8 +210,8 @@ namespace MelmeNia.Logic
 			bool l_bFirstTime = true;
 			bool l_bIsPluralPolygon = l_iCount >= 2;
 			
-			l_oStringBuilder.Replace( "$$TILES_LOGIC_NAMES$$", ( l_bIsPluralPolygon ? "$$IS_PLURAL_POLYGON$$" : "$$IS_SINGULAR_POLYGON$$" ) );
-			l_oStringBuilder.Replace( "$$TILES_LOGIC_PRICES$$", ( l_bIsPluralPolygon ? "$$ARE_PLURAL_POLYGON$$" : "$$ARE_SINGULAR_POLYGON$$" ) );
+			l_oStringBuilder.Replace( "$$TILES_LOGIC_NAMES$$", ResourceManagerEx.GetString( l_bIsPluralPolygon ? "$$IS_PLURAL_POLYGON$$" : "$$IS_SINGULAR_POLYGON$$" ) );
+			l_oStringBuilder.Replace( "$$TILES_LOGIC_PRICES$$", ResourceManagerEx.GetString( l_bIsPluralPolygon ? "$$ARE_PLURAL_POLYGON$$" : "$$ARE_SINGULAR_POLYGON$$" ) );
 			
 			StringBuilder l_sTilesLogicHtml = new StringBuilder( 256 * 1024 );
 			
