@@ -175,7 +175,7 @@ namespace MelmeNia.Controls
             }
 
             // Vers le contexte d'affichage courant
-            WGL.wglMakeCurrent(p_hDC, p_hRC);
+            MakeCurrentGL();
 
             // On utilise la couleur d'arrière-plan de l'affichage
             GL.glClearColor(m_fBackgroundColorR, m_fBackgroundColorG, m_fBackgroundColorB, 0.0f);
@@ -201,7 +201,7 @@ namespace MelmeNia.Controls
             GL.glFlush();
 
             // On inverse les buffers avant / arrière
-            WGL.wglSwapBuffers(p_hDC);
+            SwapBuffersGL();
         }
 
         /// <summary>
