@@ -1468,6 +1468,43 @@ namespace MelmeNia.Data
 
 
         /// <summary>
+        /// Tells how a shape lies against a polygon: 0 apart, 1 the polygon covers the shape, 2 the
+        /// polygon lies inside the shape, 3 they overlap in part. It is told from the polygons, as
+        /// under Mono a Region of a room-size path is more than libgdiplus builds (a bitmap of at
+        /// most 256 KB, one bit a unit). Outlines that do not cross lie apart, or the smaller
+        /// inside the larger. ClipPolygon moves points that touch the other outline by 0.1 unit,
+        /// so a shared part within 0.1 unit along a bounding box of nothing or of the whole counts
+        /// as such.
+        /// </summary>
+        private static int GetOverlap( PointF[] i_arrShape, GraphicsPath i_pathShape,
+                                       PointF[] i_arrPolygon, GraphicsPath i_pathPolygon )
+        {
+            List<PointF[]> liCommon = MathUtils.ClipPolygon( MathUtils.EClippingType.eIntersection,
+                                                             i_arrShape, i_arrPolygon, 0 );
+            if( liCommon == null )
+                return 3;
+
+            float fShapeArea = MathUtils.GetPolygonArea( i_arrShape, true );
+            float fPolygonArea = MathUtils.GetPolygonArea( i_arrPolygon, true );
+            if( liCommon.Count == 0 )
+                return ( ( fShapeArea <= fPolygonArea ) && i_pathPolygon.IsVisible( MathUtils.GetMedianPoint( i_arrShape ) ) ) ? 1
+                       : ( i_pathShape.IsVisible( MathUtils.GetMedianPoint( i_arrPolygon ) ) ? 2 : 0 );
+
+            float fCommonArea = liCommon.Sum( arrPoints => MathUtils.GetPolygonArea( arrPoints, true ) );
+            RectangleF rcShape = MathUtils.GetBoundingBox( i_arrShape ), rcPolygon = MathUtils.GetBoundingBox( i_arrPolygon );
+            float fShapeTolerance = 0.2f * ( rcShape.Width + rcShape.Height );
+            float fPolygonTolerance = 0.2f * ( rcPolygon.Width + rcPolygon.Height );
+            if( fCommonArea <= Math.Min( fShapeTolerance, fPolygonTolerance ) )
+                return 0;
+
+            if( fShapeArea - fCommonArea <= fShapeTolerance )
+                return 1;
+
+            return ( fPolygonArea - fCommonArea <= fPolygonTolerance ) ? 2 : 3;
+        } //GetOverlap
+
+
+        /// <summary>
         /// Cuts selected library items with a polygon. The parts inside the polygon are kept, plus
         /// the parts outside when i_bKeepOuterPolygons is true. Each shape that is actually split
         /// is replaced by new shapes at its stack position and soft-deleted. Shapes left unchanged
@@ -1482,10 +1519,9 @@ namespace MelmeNia.Data
             if( ( i_oGraphics == null ) || ( i_arrClipPolygon == null ) || ( i_arrClipPolygon.Length == 0 ) )
                 return;
 
-            //build clip region
+            //build clip path
             GraphicsPath oClipPath = new GraphicsPath();
             oClipPath.AddPolygon( i_arrClipPolygon );
-            Region oClipRegion = new Region( oClipPath );
 
             //save state of selected objects
             CUndoStep oUndoStep = p_oDrawing.p_oDrawingDoc.p_oUndoManager.CreateUndoStep(this);
@@ -1512,16 +1548,13 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                Region oRegion = new Region( oPath );
-                Region oRegionClone = new Region( oPath );
-
-                oRegion.Intersect( oClipRegion );
+                int nOverlap = GetOverlap( arrPointsOfObj, oPath, i_arrClipPolygon, oClipPath );
                 List<PointF[]> liPoints = null;
                 bool bKeepClliped = false;
 
                 // The shape lies completely outside the polygon. When outer parts are kept it
                 // stays as it is; otherwise it is deleted with nothing to replace it.
-                if( oRegion.IsEmpty( i_oGraphics ) )
+                if( nOverlap == 0 )
                 { //nothing to clip
                     if( i_bKeepOuterPolygons )
                     { //keep object as it is
@@ -1536,7 +1569,7 @@ namespace MelmeNia.Data
                 { //clip
                     // The polygon covers the whole shape, so clipping would reproduce it. It stays
                     // unchanged.
-                    if( oRegion.Equals( oRegionClone, i_oGraphics ) )
+                    if( nOverlap == 1 )
                     { //would have intersection equal to initial figure -> ignore it
                         liNewCrObjects.Add( oLibObj );
                         setNewSelection.Add( oLibObj );
@@ -1545,7 +1578,7 @@ namespace MelmeNia.Data
 
                     // The polygon lies wholly inside the shape, so the intersection is the polygon
                     // itself. The polygon's own points are used instead of a computed clip.
-                    if( oRegion.Equals( oClipRegion, i_oGraphics ) )
+                    if( nOverlap == 2 )
                     { //clip region completely inside of initial figure -> just keep clip region
                         liPoints = new List<PointF[]>();
                         liPoints.Add( i_arrClipPolygon );
@@ -1713,10 +1746,9 @@ namespace MelmeNia.Data
             if( ( i_oGraphics == null ) || ( arrPointsHole == null ) || ( arrPointsHole.Length == 0 ) )
                 return;
 
-            //build hole region
+            //build hole path
             GraphicsPath oHolePath = new GraphicsPath();
             oHolePath.AddPolygon( arrPointsHole );
-            Region oHoleRegion = new Region( oHolePath );
 
             //save state of involved objects
             CUndoStep oUndoStep = p_oDrawing.p_oDrawingDoc.p_oUndoManager.CreateUndoStep(this);
@@ -1744,28 +1776,25 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                Region oRegion = new Region( oPath );
-                Region oRegionClone = new Region( oPath );
-
-                oRegion.Intersect( oHoleRegion );
+                int nOverlap = GetOverlap( arrPointsOfObj, oPath, arrPointsHole, oHolePath );
                 List<PointF[]> liPoints = null;
                 bool bKeepChanged = false;
 
-                if( oRegion.IsEmpty( i_oGraphics ) )
+                if( nOverlap == 0 )
                 { //no intersection with the hole -> ignore it
                     continue;
                 } //if
 
                 // The shape lies completely inside the hole: it is kept when inner parts are kept,
                 // otherwise deleted with no pieces.
-                if( oRegion.Equals( oRegionClone, i_oGraphics ) )
+                if( nOverlap == 1 )
                 { //object is completely inside of the hole
                     if( i_bKeepInnerPolygons )
                         continue;
 
                     bKeepChanged = true;
                 }
-                else if( oRegion.Equals( oHoleRegion, i_oGraphics ) )
+                else if( nOverlap == 2 )
                 { //hole is completely inside of the object -> just ignore it
                     continue;
                 }

@@ -37,12 +37,11 @@ namespace MelmeNia.Tests
 			return sPath;
 		}
 
-		// A 1400 x 1800 room, 1400 high; wall 0 (1400 x 1400) selected, its frame at (10300, 10300).
-		// (libgdiplus builds a region of a path as a bitmap of at most 256 KB: 1 bit a unit, so about 2 m2.)
+		// The new project's room, 1400 x 1800, 2200 high; wall 0 (1400 x 2200) selected, its frame at (10300, 9900).
 		private static CRoomDocument NewRoom()
 		{
 			CRoomSettings oSettings = new CRoomSettings();
-			oSettings.SetRoomSize(1400f, 1800f, 1400f);
+			oSettings.SetRoomSize(1400f, 1800f, 2200f);
 			CRoomDocument oDoc = new CRoomDocument();
 			oDoc.ApplyRoomSettings(oSettings);
 			oDoc.p_oDrawingDoc.ResetState();
@@ -84,7 +83,7 @@ namespace MelmeNia.Tests
 			Assert.Equal(5, oDrawingDoc.p_liDrawings.Count);
 			Assert.Equal(new SizeF(1400, 1800), oDoc.GetFloor().p_szDrawingSize);
 			Assert.Equal(4, oDrawingDoc.p_liDrawings.Count(oDoc.IsWall));
-			Assert.Equal(new SizeF(1800, 1400), oDrawingDoc.p_liDrawings[1].p_szDrawingSize);
+			Assert.Equal(new SizeF(1800, 2200), oDrawingDoc.p_liDrawings[1].p_szDrawingSize);
 			foreach (CDrawingSet oPlane in oDrawingDoc.p_liDrawings)
 			{
 				Assert.Equal(4, oPlane.p_liLayers.Count);
@@ -99,17 +98,17 @@ namespace MelmeNia.Tests
 		{
 			CRoomDocument oDoc = NewRoom();
 			CDrawingDoc oDrawingDoc = oDoc.p_oDrawingDoc;
-			CDrawObjLibraryItem oTile = AddTile(oDoc, 10400, 10400);
+			CDrawObjLibraryItem oTile = AddTile(oDoc, 10400, 10000);
 			Assert.Equal(new SizeF(300, 200), oTile.p_szSize);
 			Assert.Equal(1, oDoc.GetObjectsCount(Tiles(oDoc)));
 
 			// Grab the tile and drag its corner to a few units from the frame's corner: it snaps there
-			Assert.True(oDrawingDoc.OnMouseDown(new PointF(10550, 10500), MouseButtons.Left));
+			Assert.True(oDrawingDoc.OnMouseDown(new PointF(10550, 10100), MouseButtons.Left));
 			Assert.Same(oTile, Tiles(oDoc).p_liSelectedObjects.Single());
 			RectangleF rcInvalidate = RectangleF.Empty;
-			oDrawingDoc.MoveSelectedObjects(m_oGraphics, new PointF(10455, 10405), ref rcInvalidate);
-			oDrawingDoc.OnMouseUp(new PointF(10455, 10405), MouseButtons.Left);
-			AssertNear(new PointF(10300, 10300), oTile.p_rcBoundingBoxExact.Location);
+			oDrawingDoc.MoveSelectedObjects(m_oGraphics, new PointF(10455, 10005), ref rcInvalidate);
+			oDrawingDoc.OnMouseUp(new PointF(10455, 10005), MouseButtons.Left);
+			AssertNear(new PointF(10300, 9900), oTile.p_rcBoundingBoxExact.Location);
 			Assert.Equal(0, oDoc.GetClippedObjectsCount(Tiles(oDoc)));
 
 			oDrawingDoc.RemoveSelectedObjects();
@@ -327,12 +326,12 @@ namespace MelmeNia.Tests
 		public void Plane_RenderedToABitmap_ShowsTheTile_AndTheDemoWatermark()
 		{
 			CRoomDocument oDoc = NewRoom();
-			CDrawObjLibraryItem oTile = AddTile(oDoc, 10300, 10300);
+			CDrawObjLibraryItem oTile = AddTile(oDoc, 10300, 9900);
 			Size szRender;
 			using (Bitmap oBitmap = oDoc.p_oDrawingDoc.p_oSelectedDrawing.RenderToBitmap(440, false, Brushes.White, EDrawMode.eImage, out szRender))
 			{
-				Assert.Equal(new Size(440, 440), szRender);
-				// The tile covers the top-left 94 x 63 pixels
+				Assert.Equal(new Size(280, 440), szRender);
+				// The tile covers the top-left 60 x 40 pixels
 				Color colTile = oBitmap.GetPixel(30, 20);
 				Assert.True(colTile.B > 200 && colTile.R < 60, colTile.ToString());
 
