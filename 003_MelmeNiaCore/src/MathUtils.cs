@@ -399,221 +399,50 @@ namespace MelmeNia.Core
 
             i_arrPoints = GetValidPointsArray(i_arrPoints);
 
-            PointF[] arrPoints = new PointF[i_arrPoints.Length];                        
-            
+            int nLength = i_arrPoints.Length;
+            PointF[] arrPoints = new PointF[nLength];
+
             bool bWiden = i_fWidth > 0;
-            float fModWidth = Math.Abs(i_fWidth);
 
-            GraphicsPath oPath = new GraphicsPath();
-            oPath.AddPolygon(i_arrPoints);
-
-            Pen oPen = new Pen(Color.Black, fModWidth);
-            oPath.Widen(oPen);
-
-            // Widen usually turns an n-point polygon into 3n path points: two offset outlines plus
-            // the joins. Any other count means the result has an unexpected shape, and the cleaned
-            // input is returned unchanged.
-            PointF[] arrPathPoints = oPath.PathPoints;
-            int nArrayLength = arrPathPoints.Length;
-
-            //check if path was scaled - meaning: oldPathLength * 3 = newPathLength.
-            if (i_arrPoints.Length * 3 != nArrayLength)
+            // The outline of the polygon drawn with a mitre-joined pen of width |i_fWidth|: each edge
+            // moved by half the width along its normal (dy, -dx), to the left on the screen (y down),
+            // which is outside a clockwise polygon, when widening; to the right when shrinking. Each
+            // corner becomes the crossing of its two moved edges: corner + half width * (n1 + n2) / (1 + n1.n2).
+            for (int ii = 0; ii < nLength; ii++)
             {
-                return i_arrPoints;
-            }
+                PointF ptPrev = i_arrPoints[(ii + nLength - 1) % nLength];
+                PointF ptCorner = i_arrPoints[ii];
+                PointF ptNext = i_arrPoints[(ii + 1) % nLength];
 
-            //check winding direction of polygon.
-            bool bClockWise = true;
-            // The sign of the cross product marks each corner as turning one way (true, including
-            // straight) or the other. A single corner of the other kind makes bClockWise false.
-            bool[] arrIsAngleClockWise = new bool[i_arrPoints.Length];
+                float fLength1 = GetSegmentLength(ptPrev, ptCorner, false);
+                float fLength2 = GetSegmentLength(ptCorner, ptNext, false);
+                float fNormal1X = (ptCorner.Y - ptPrev.Y) / fLength1, fNormal1Y = (ptPrev.X - ptCorner.X) / fLength1;
+                float fNormal2X = (ptNext.Y - ptCorner.Y) / fLength2, fNormal2Y = (ptCorner.X - ptNext.X) / fLength2;
+                float fCos = 1 + fNormal1X * fNormal2X + fNormal1Y * fNormal2Y;
 
-            for (int ii = 0; ii < i_arrPoints.Length; ii++)
-            {
-                int nIndexOfPoint1 = ii % i_arrPoints.Length;
-                int nIndexOfPoint2 = (ii + 1) % i_arrPoints.Length;
-                int nIndexOfPoint3 = (ii + 2) % i_arrPoints.Length;
+                // The mitre lies on the outer side of the corner when the corner turns clockwise
+                // (cross product >= 0) and the polygon is widened, or the other way when it is shrunk.
+                // Its distance from the corner is half the width * sqrt(2 / fCos).
+                float fCross = (ptCorner.X - ptPrev.X) * (ptNext.Y - ptCorner.Y) - (ptCorner.Y - ptPrev.Y) * (ptNext.X - ptCorner.X);
+                bool bOuterCorner = (fCross >= 0) == bWiden;
 
-                PointF vt1 = new PointF(i_arrPoints[nIndexOfPoint2].X - i_arrPoints[nIndexOfPoint1].X,
-                                       i_arrPoints[nIndexOfPoint2].Y - i_arrPoints[nIndexOfPoint1].Y);
-                PointF vt2 = new PointF(i_arrPoints[nIndexOfPoint3].X - i_arrPoints[nIndexOfPoint2].X,
-                                       i_arrPoints[nIndexOfPoint3].Y - i_arrPoints[nIndexOfPoint2].Y);
-
-                // Each corner's flag is stored at the index of its middle vertex, so
-                // arrIsAngleClockWise[k] describes the corner at point k.
-                if ((vt1.X * vt2.Y - vt1.Y * vt2.X) >= 0)
-                    arrIsAngleClockWise[nIndexOfPoint2] = true;
-                else
+                // A mitre longer than 10 half widths (the pen's mitre limit) is clipped: the outline
+                // has an unexpected shape, and the cleaned input is returned unchanged.
+                if (bOuterCorner && fCos < 0.02f)
                 {
-                    arrIsAngleClockWise[nIndexOfPoint2] = false;
-                    bClockWise = false;
-                }
-            }
-
-
-            if (bWiden)
-            {
-                //get polygon intent.
-                if (bClockWise)
-                {
-                    //simple copy.
-
-                    Array.Copy(arrPathPoints, 0, arrPoints, 0, i_arrPoints.Length);
-                }
-                else
-                {
-                    //check if intent changed.
-                    int nNewIntent = 0;
-                    // nNewIntent counts one widened point for each same-way corner and two for
-                    // each other corner. It is used as the index where the second outline begins.
-                    for (int ii = 0; ii < i_arrPoints.Length; ii++)
-                    {
-                        if (arrIsAngleClockWise[ii])
-                        {
-                            nNewIntent++;
-                        }
-                        else
-                        {
-                            nNewIntent += 2;
-                        }
-                    }
-
-                    int nIndexOfArr2 = 0;
-
-                    for (int ii = 0; ii < i_arrPoints.Length; ii++)
-                    {
-                        if (arrIsAngleClockWise[ii])
-                        {
-                            arrPoints[ii] = arrPathPoints[nIndexOfArr2];
-                            nIndexOfArr2++;
-                        }
-                        else
-                        {
-                            //intersection between points:
-                            //
-                            //  ii
-                            //  |
-                            //  |\
-                            //  | \
-                            //  |  \
-                            //  |   \ ii + 1    
-                            //  |   /IndexOfArr2
-                            //  |  / 
-                            //  | /  
-                            //  |/   
-                            //IndexOfArr1
-
-
-                            int nIndexOfArr1 = (nIndexOfArr2 - 1) % nArrayLength;
-                            int nIndexOfArr2Mod = nIndexOfArr2 % nArrayLength;
-                            int nIndexOfArr3 = (nIndexOfArr2 + 1) % nArrayLength;
-                            int nIndexOfArr4 = (nIndexOfArr2 + 2) % nArrayLength;
-
-                            if (nIndexOfArr1 < 0)
-                            {
-                                nIndexOfArr1 = nNewIntent;
-                            }
-
-                            PointF intersectionPoint;
-
-                            // At a reversed corner, the widened outline has two points, one from
-                            // each side. The corner position is taken as the intersection of the
-                            // two offset lines through them.
-                            if (LinesIntersection(arrPathPoints[nIndexOfArr1], arrPathPoints[nIndexOfArr2Mod],
-                                arrPathPoints[nIndexOfArr3], arrPathPoints[nIndexOfArr4], false, out intersectionPoint))
-                            {
-                                arrPoints[ii] = intersectionPoint;
-                            }
-
-                            nIndexOfArr2 += 2;
-                        }
-                    }
-                }
-            }
-            // shrink shape.
-            else
-            {
-                //get polygon intent.
-                //check if intent changed.
-                int nNewIntent = 0;
-                for (int ii = 0; ii < i_arrPoints.Length; ii++)
-                {
-                    if (arrIsAngleClockWise[ii])
-                    {
-                        nNewIntent++;
-                    }
-                    else
-                    {
-                        nNewIntent += 2;
-                    }
+                    return i_arrPoints;
                 }
 
-                // When shrinking, the inner outline is read backwards from the end of the path
-                // points.
-                int nIndexOfArr2 = nArrayLength - 1;
-
-                for (int ii = 0; ii < i_arrPoints.Length; ii++)
+                // When shrinking, an inner crossing more than twice the width away from the original
+                // corner is rejected in favour of the original point. This limits spikes at sharp corners.
+                if (!bWiden && !bOuterCorner && fCos < 0.125f)
                 {
-                    if (!arrIsAngleClockWise[ii])
-                    {
-                        arrPoints[ii] = arrPathPoints[nIndexOfArr2];
-                        nIndexOfArr2--;
-                    }
-                    else
-                    {
-                        //intersection between points:
-                        //
-                        //  ii
-                        //  |
-                        //  |\
-                        //  | \
-                        //  |  \
-                        //  |   \ ii + 1    
-                        //  |   /IndexOfArr2
-                        //  |  / 
-                        //  | /  
-                        //  |/   
-                        //IndexOfArr1
-
-
-                        int nIndexOfArr1 = nIndexOfArr2 + 1;
-                        int nIndexOfArr2Mod = nIndexOfArr2;
-                        int nIndexOfArr3 = nIndexOfArr2 - 1;
-                        int nIndexOfArr4 = nIndexOfArr2 - 2;
-
-                        if (nIndexOfArr1 >= nArrayLength)
-                        {
-                            nIndexOfArr1 = nNewIntent;
-                        }
-
-                        if (nIndexOfArr4 < nNewIntent)
-                        {
-                            nIndexOfArr4 = nArrayLength - 1;
-                        }
-
-                        PointF intersectionPoint;
-
-                        if (LinesIntersection(arrPathPoints[nIndexOfArr1], arrPathPoints[nIndexOfArr2Mod],
-                            arrPathPoints[nIndexOfArr3], arrPathPoints[nIndexOfArr4], false, out intersectionPoint))
-                        {
-                            PointF point1 = i_arrPoints[ii];
-                            float fSize = GetSegmentLength(point1, intersectionPoint, false);
-
-                            // An intersection more than twice the width away from the original
-                            // corner is rejected in favour of the original point. This limits
-                            // spikes at sharp corners.
-                            if (fSize <= 2 * fModWidth)
-                            {
-                                arrPoints[ii] = intersectionPoint;
-                            }
-                            else
-                            {
-                                arrPoints[ii] = point1;
-                            }
-                        }
-                        nIndexOfArr2 -= 2;
-                    }
+                    arrPoints[ii] = ptCorner;
+                    continue;
                 }
+
+                float fScale = i_fWidth / 2 / fCos;
+                arrPoints[ii] = new PointF(ptCorner.X + (fNormal1X + fNormal2X) * fScale, ptCorner.Y + (fNormal1Y + fNormal2Y) * fScale);
             }
 
             // The result is cleaned again because offsetting can merge or straighten corners.
