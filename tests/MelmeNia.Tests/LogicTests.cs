@@ -146,7 +146,7 @@ namespace MelmeNia.Tests
 
 			string sHtml = Report(w => new CReportJoints(oDoc, w).GetHtmlReport);
 
-			// The joint is the band between the outline and the face (no band where libgdiplus cannot widen a path)
+			// The joint is the band between the outline and the face
 			float fBlue = arrBlue.Sum(o => (MathUtils.GetPolygonArea(o.p_arrPoints_Base, true) - MathUtils.GetPolygonArea(o.p_arrImagePoints_Base, true)) / 1000000f);
 			MatchCollection arrRows = Regex.Matches(sHtml, "<tr><td><div class=\"SpectrumReportSpectrum\"><div style=\"BACKGROUND-COLOR: (.*?)\">Boja</div></div></td>"
 				+ "<td><div class=\"SpectrumReportSum\">(.*?)</div></td><td><div class=\"SpectrumReportSum\">(.*?)</div></td></tr>");
