@@ -276,7 +276,7 @@ namespace MelmeNia.Components
 
                 try {
                     string sPath = i_sBitmapFileName.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryTiles);
-                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects);
+                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
                         Image oImage = Image.FromFile(sPath);
@@ -309,7 +309,7 @@ namespace MelmeNia.Components
                 try
                 {
                     string sPath = i_sBitmapFileName.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryTiles);
-                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects);
+                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
                         Image oImage = Image.FromFile(sPath);

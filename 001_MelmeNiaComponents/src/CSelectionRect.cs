@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using MelmeNia.Core;
 
 namespace MelmeNia.Components
@@ -18,26 +18,6 @@ namespace MelmeNia.Components
             eDashDot = 3,
             eDashDotDot = 4
         }
-
-
-
-        [DllImport("gdi32.dll", EntryPoint = "SetROP2")]
-        private static extern int SetROP2(IntPtr hdc, int fnDrawMode);
-
-        [DllImport("gdi32.dll", EntryPoint = "CreatePen")]
-        private static extern IntPtr CreatePen(EPenStyle i_enPenStyle, int i_nWidth, int i_clrColor);
-
-        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
-        private static extern bool DeleteObject(IntPtr hgdiObject);
-
-        [DllImport("gdi32.dll", EntryPoint = "SelectObject")]
-        private static extern IntPtr SelectObject(IntPtr hdc, IntPtr hgdiObject);
-
-        [DllImport("gdi32.dll", EntryPoint = "Rectangle")]
-        private static extern void Rectangle(IntPtr hdc, int i_nX1, int i_nY1, int i_nX2, int i_nY2);
-
-        [DllImport("gdi32.dll", EntryPoint = "GetStockObject")]
-        private static extern IntPtr GetStockObject(int i_nNull);
 
 
 
@@ -65,23 +45,15 @@ namespace MelmeNia.Components
 
 
 
-        public void DrawSelectionRect(Graphics i_oGraphics, int i_nX1, int i_nY1, int i_nX2, int i_nY2)
+        /// <summary>
+        /// Draws an XOR frame over the control's client coordinates; drawing the same rectangle
+        /// again restores the screen.
+        /// </summary>
+        public void DrawSelectionRect(Control i_oControl, int i_nX1, int i_nY1, int i_nX2, int i_nY2)
         {
-            IntPtr oHDC = i_oGraphics.GetHdc();
+            Rectangle rect = i_oControl.RectangleToScreen(Rectangle.FromLTRB(i_nX1, i_nY1, i_nX2, i_nY2));
 
-            IntPtr oPen = CreatePen(m_enPenStyle, 1, 0);
-
-            SetROP2(oHDC, 7); // R2_XORPEN
-            IntPtr oOldPen = SelectObject(oHDC, oPen);
-            IntPtr oOldBrush = SelectObject(oHDC, GetStockObject(5)); // NULL_BRUSH
-
-            Rectangle(oHDC, i_nX1, i_nY1, i_nX2, i_nY2);
-
-            SelectObject(oHDC, oOldBrush);
-            SelectObject(oHDC, oOldPen);
-            DeleteObject(oPen);
-
-            i_oGraphics.ReleaseHdc(oHDC);
+            ControlPaint.DrawReversibleFrame(rect, i_oControl.BackColor, m_enPenStyle == EPenStyle.eSolid ? FrameStyle.Thick : FrameStyle.Dashed);
         }
     }
 }

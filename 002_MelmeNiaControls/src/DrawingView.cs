@@ -42,7 +42,7 @@ namespace MelmeNia.Controls
 		private static   int		s_nZoomLevel_Percentage	= 100;
 		private          bool		m_bSmoothingEnabled			= true;
 
-		private          EDrawMode		m_eDrawMode		= EDrawMode.kSelect;
+		private          EDrawMode		m_eDrawMode		= EDrawMode.eView;
 
 		private          bool		m_bNetSelecting	= false;
 		private          bool		m_bSelectionRectDrawn	= false;
@@ -66,11 +66,6 @@ namespace MelmeNia.Controls
 		private             Point									m_ptZoomCenter		= new Point();
 
 		private   DEditProperties                   m_delEditProperties        = null;
-
-		/// <summary>
-		/// Used by the scroll helpers to move the view one scroll step per message.
-		/// </summary>
-		[DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)] private static extern int SendMessage( IntPtr hWnd, int nMsg, IntPtr wParam, IntPtr lParam );
 
 		private   static CAppSettings               s_oAppSettings  = CAppSettings.GetInstance();
 
@@ -322,7 +317,7 @@ namespace MelmeNia.Controls
 			if (m_bNetSelecting)
 			{
 				Graphics graphics = CreateGraphics();
-				m_oSelectionRect.DrawSelectionRect(graphics, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, m_ptMousePos.X, m_ptMousePos.Y);
+				m_oSelectionRect.DrawSelectionRect(this, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, m_ptMousePos.X, m_ptMousePos.Y);
 
 				// The corners are normalised so that a drag in any direction gives a positive
 				// size.
@@ -435,7 +430,7 @@ namespace MelmeNia.Controls
 						oDrawObjLibraryItem.p_nTransparencyLevel            = oLibraryItem.p_nTransparencyLevel;
 
 						// Only image cutouts keep a visible border.
-						if (oLibraryItem.p_eItemType == CLibraryItem.EItemType.kImageCutout)
+						if (oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject)
 						{
 							oDrawObjLibraryItem.p_bBorderVisible = true;
 						}
@@ -740,23 +735,19 @@ namespace MelmeNia.Controls
 		}
 
 		/// <summary>
-		/// The message is sent i_nLines times. wParam 0 scrolls up or left and 1 scrolls down or
-		/// right, so the distance depends on the control's scroll step.
+		/// Moves the view i_nLines scroll steps up or left, or down or right, so the distance
+		/// depends on the control's scroll step.
 		/// </summary>
 		private void ScrollVertical( bool i_bScrollUp, int i_nLines )
 		{
-			for (int i = 0; i < i_nLines; ++i)
-			{
-				SendMessage(this.Handle, 0x115, (IntPtr)(i_bScrollUp ? 0 : 1), IntPtr.Zero);
-			}
+			int nStep = (i_bScrollUp ? -i_nLines : i_nLines) * VerticalScroll.SmallChange;
+			this.AutoScrollPosition = new Point(-AutoScrollPosition.X, -AutoScrollPosition.Y + nStep);
 		}
 
 		private void ScrollHorizontal( bool i_bScrollLeft, int i_nLines )
 		{
-			for (int i = 0; i < i_nLines; ++i)
-			{
-				SendMessage(this.Handle, 0x114, (IntPtr)(i_bScrollLeft ? 0 : 1), IntPtr.Zero);
-			}
+			int nStep = (i_bScrollLeft ? -i_nLines : i_nLines) * HorizontalScroll.SmallChange;
+			this.AutoScrollPosition = new Point(-AutoScrollPosition.X + nStep, -AutoScrollPosition.Y);
 		}
 
 		private void NotifyMousePositionChanged()
@@ -907,9 +898,9 @@ namespace MelmeNia.Controls
 					{
 						if (m_bSelectionRectDrawn)
 						{
-							m_oSelectionRect.DrawSelectionRect(graphics, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, m_ptMousePos.X, m_ptMousePos.Y);
+							m_oSelectionRect.DrawSelectionRect(this, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, m_ptMousePos.X, m_ptMousePos.Y);
 						}
-						m_oSelectionRect.DrawSelectionRect(graphics, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, e.X, e.Y);
+						m_oSelectionRect.DrawSelectionRect(this, m_ptMouseDownPos.X, m_ptMouseDownPos.Y, e.X, e.Y);
 						m_bSelectionRectDrawn = true;
 					}
 					else

@@ -13,13 +13,6 @@ namespace MelmeNia.Controls
 	/// </summary>
 	public class EyedropperButton : Button
 	{
-		#region DLLImport
-
-		[DllImport("user32.dll")]
-		static extern bool GetCursorPos(ref Point p);
-
-		#endregion
-
 		#region Private Variables
 
 		/// <summary>
@@ -153,9 +146,7 @@ namespace MelmeNia.Controls
 
 		private static Point GetCursorPosition()
 		{
-			Point pt = new Point();
-			GetCursorPos(ref pt);
-			return pt;
+			return Control.MousePosition;
 		}
 
 		#endregion

@@ -39,6 +39,11 @@ namespace MelmeNia.Controls
 
 		#endregion
 
+		public HeaderLine()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )

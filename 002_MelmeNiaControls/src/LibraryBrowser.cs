@@ -83,7 +83,7 @@ public class LibraryBrowser : UserControl
 	private DEditProperties m_delEditProperties = null;
 	private DNewItem m_delNewItem = null;
 
-	private CLibraryItem.EItemType m_eLibraryType = CLibraryItem.EItemType.BLOCK;
+	private CLibraryItem.EItemType m_eLibraryType = CLibraryItem.EItemType.eTile;
 	private bool m_bReadOnly = false;
 
 	#endregion
@@ -892,9 +892,9 @@ public class LibraryBrowser : UserControl
 				}
 				else
 				{
-					Image bitmapTemp = Image.FromFile ( sImagePath );
+					Image bitmapTemp = Image.FromFile ( sImagePath.Replace ( '\\', Path.DirectorySeparatorChar ) );
 					bool bEncurtainBackground = !oLibraryItemTemp.p_bTransparentColorEnabled;
-					bool bSwapZeroColor = m_eLibraryType == CLibraryItem.EItemType.BLOCK;
+					bool bSwapZeroColor = m_eLibraryType == CLibraryItem.EItemType.eTile;
 
 					bmpFirst = CoreUtils.ScaleBitmapToCenteredSquare ( bitmapTemp, nMaxSize, bEncurtainBackground, bSwapZeroColor );
 
@@ -911,8 +911,8 @@ public class LibraryBrowser : UserControl
 				// Store the image in the ListView
 				ListViewItem li = livList.Items.Add ( sName, nTab++ );
 				li.Tag = oLibraryItemTemp;
-				li.SubItems.Add ( ( oLibraryItemTemp.p_szSize.Width / 10F ).ToString ( Strings.Culture ) );
-				li.SubItems.Add ( ( oLibraryItemTemp.p_szSize.Height / 10F ).ToString ( Strings.Culture ) );
+				li.SubItems.Add ( ( oLibraryItemTemp.p_szSize.Width / 10F ).ToString ( System.Globalization.CultureInfo.CurrentCulture ) );
+				li.SubItems.Add ( ( oLibraryItemTemp.p_szSize.Height / 10F ).ToString ( System.Globalization.CultureInfo.CurrentCulture ) );
 			}
 			catch ( Exception e )
 			{
@@ -1167,8 +1167,8 @@ public class LibraryBrowser : UserControl
 				if ( livList.SelectedItems.Count == 1 )
 				{
 					ListViewItem oSelectedItem = livList.SelectedItems [ 0 ];
-					oSelectedItem.SubItems [ 1 ].Text = ( oLibraryItem.p_szSize.Width / 10F ).ToString ( Strings.Culture );
-					oSelectedItem.SubItems [ 2 ].Text = ( oLibraryItem.p_szSize.Height / 10F ).ToString ( Strings.Culture );
+					oSelectedItem.SubItems [ 1 ].Text = ( oLibraryItem.p_szSize.Width / 10F ).ToString ( System.Globalization.CultureInfo.CurrentCulture );
+					oSelectedItem.SubItems [ 2 ].Text = ( oLibraryItem.p_szSize.Height / 10F ).ToString ( System.Globalization.CultureInfo.CurrentCulture );
 				}
 			}
 		}
@@ -1433,11 +1433,11 @@ public class LibraryBrowser : UserControl
 
 			CLibraryItem oLibraryItemClone = oLibraryItemTemp.CloneLibraryItem ( );
 
-			if ( oLibraryItemClone.p_eItemType == CLibraryItem.EItemType.BLOCK )
+			if ( oLibraryItemClone.p_eItemType == CLibraryItem.EItemType.eTile )
 			{
 				oLibraryItemClone.ChangeRootPath_Image ( p_sLibraryFolder_Base, ResourceManagerEx.GetString ( @"TextFmt_Dir_Block" ) );
 			}
-			else if ( oLibraryItemClone.p_eItemType == CLibraryItem.EItemType.MATERIAL )
+			else if ( oLibraryItemClone.p_eItemType == CLibraryItem.EItemType.eObject )
 			{
 				oLibraryItemClone.ChangeRootPath_Image ( p_sLibraryFolder_Base, ResourceManagerEx.GetString ( @"TextFmt_Dir_Material" ) );
 			}

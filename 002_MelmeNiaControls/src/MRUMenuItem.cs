@@ -33,7 +33,8 @@ namespace MelmeNia.Controls
 
         void OnMRUMenuItem_Click(object sender, EventArgs e)
         {
-            sp_evOnClick(this);
+            if (sp_evOnClick != null)
+                sp_evOnClick(this);
         }
 
 

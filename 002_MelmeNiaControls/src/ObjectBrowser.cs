@@ -1044,7 +1044,7 @@ namespace MelmeNia.Controls
 
 			// Each pattern is searched separately, so a file matching two patterns is listed
 			// twice.
-			foreach (string sObjectFilePattern in AppConstNames.ms_asObjectFiles)
+			foreach (string sObjectFilePattern in new string[] { Defs.FileDefs.def_sExtensionFilter_ObjectFile_OBJ })
 			{
 				string[] asFiles = System.IO.Directory.GetFiles(m_sObjectFolder, sObjectFilePattern);
 				foreach (string s in asFiles)
@@ -1065,7 +1065,7 @@ namespace MelmeNia.Controls
 			string sExtension = System.IO.Path.GetExtension(i_sFilePath);
 
 			// only fel wkshop
-			if (string.Compare(AppConstNames.ms_sObjectFilePattern_Base, sExtension, true) == 0)
+			if (string.Compare(Defs.FileDefs.def_sExtension_ObjectFile_OBJ, sExtension, true) == 0)
 				return true;
 			
 			return false;

@@ -12,8 +12,8 @@ namespace MelmeNia.Controls
 	public class OutlineView : UserControl
 	{
 		static readonly Cursor s_DefaultCursor = Cursors.Default;
-		static readonly Cursor s_InsertCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.VertexInsert);
-		static readonly Cursor s_MoveCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.VertexMove);
+		static readonly Cursor s_InsertCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.eArrowClone);
+		static readonly Cursor s_MoveCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.eArrowMove);
 		
 		List<VertexView> m_Polygon = new List<VertexView>();
 
@@ -530,10 +530,8 @@ namespace MelmeNia.Controls
 							break;
 						}
 					}
-					// Crossings are checked before the new position is stored, so the edge color
-					// reflects the previous position until the next move.
-					DetectEdgesCrossings();
 					m_MovingVertex.p_Point = pntLogical;
+					DetectEdgesCrossings();
 					Invalidate();
 					return;
 				}

@@ -36,9 +36,9 @@ namespace MelmeNia.Controls
 		#region private static members
 		private static readonly SizeF s_szDefaultDocSize = new SizeF(1500, 2000);
 		private static readonly Cursor s_csDefaultCursor = Cursors.Default;
-		private static readonly Cursor s_csLinkCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.Hand);
-		private static readonly Cursor s_csLockCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.Arrow);
-		private static readonly Cursor s_csHandCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.HandMove);
+		private static readonly Cursor s_csLinkCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.eSelectHand);
+		private static readonly Cursor s_csLockCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.eArrow);
+		private static readonly Cursor s_csHandCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.ePan);
 		private static readonly Color s_colDefaultEdges = Color.White;
 		private static readonly Color s_colDefaultPlane = Color.White;
 		private static readonly Color s_colChangingEdges = Color.LightGreen;
