@@ -566,17 +566,16 @@ namespace MelmeNia.Controls
 
 						if (p1 != p2)
 						{
-							// The segment is widened by the hit width to make a hit area around
-							// the edge. Zero-length edges are skipped because they cannot be
-							// widened.
+							// The hit area is the segment drawn with a pen of the hit width.
+							// Zero-length edges are skipped.
 							Pen edgeSearcher = new Pen(Color.Black, m_nEdgeHitWidth);
 							GraphicsPath edgePath = new GraphicsPath();
 
 							edgePath.AddLine(p1, p2);
-							edgePath.Widen(edgeSearcher);
+							bool bOnEdge = edgePath.IsOutlineVisible(mouse, edgeSearcher);
 
 							edgeSearcher.Dispose();
-							if (edgePath.IsVisible(mouse))
+							if (bOnEdge)
 							{
 								Cursor = s_InsertCursor;
 								m_InsertedVertex = vertexView1;

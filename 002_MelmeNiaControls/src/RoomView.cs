@@ -1308,9 +1308,9 @@ namespace MelmeNia.Controls
 					Pen penLine = new Pen(Color.Black, m_nVertexSelectionRadius);
 					GraphicsPath gpLine = new GraphicsPath();
 					gpLine.AddLine(ptDrawingScreenPos1, ptDrawingScreenPos2);
-					gpLine.Widen(penLine);
+					bool bOnEdge = gpLine.IsOutlineVisible(i_ptDrawingScreenPos, penLine);
 					penLine.Dispose();
-					if (gpLine.IsVisible(i_ptDrawingScreenPos))
+					if (bOnEdge)
 					{
 						o_oVertex1 = oVertex1;
 						o_oVertex2 = oVertex2;
