@@ -89,5 +89,26 @@ namespace MelmeNia.Tests
 			Assert.Equal(oPicker.p_colColor, colPicked);
 			Assert.True(oPicker.p_bColorChanged);
 		}
+	
+		[Fact]
+		public void LayerToolStrip_ClickSelects_EventsOnChangesOnly()
+		{
+			LayerToolStrip oStrip = new LayerToolStrip();
+			oStrip.SetLayerType(LayerToolStrip.ELayerType.eObjects);
+			string sEvents = "";
+			oStrip.p_evLayerSelectionChanged += (t, b, d) => sEvents += "S" + t + b + ";";
+			oStrip.p_evLayerVisibilityChanged += (t, b, d) => sEvents += "V" + t + b + ";";
+
+			// The first 28 pixels do not select
+			ControlsUi.Invoke(oStrip, "OnClick", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
+			ControlsUi.Invoke(oStrip, "OnClick", new MouseEventArgs(MouseButtons.Left, 1, 40, 5, 0));
+			ControlsUi.Invoke(oStrip, "OnClick", new MouseEventArgs(MouseButtons.Left, 1, 40, 5, 0));
+			Assert.True(oStrip.p_bSelected);
+			Assert.Equal(Color.FromArgb(255, 220, 150), ((ToolStripProfessionalRenderer)oStrip.Renderer).ColorTable.ToolStripGradientBegin);
+			oStrip.SetLayerVisibility(true);
+			oStrip.SetLayerVisibility(false);
+			oStrip.SetLayerSelection(false);
+			Assert.Equal("SeObjectsTrue;VeObjectsFalse;SeObjectsFalse;", sEvents);
+		}
 	}
 }
