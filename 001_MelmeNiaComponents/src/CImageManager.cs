@@ -275,8 +275,8 @@ namespace MelmeNia.Components
                 bool bContainsAlpha = false;
 
                 try {
-                    string sPath = i_sBitmapFileName.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryTiles);
-                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
+                    string sPath = i_sBitmapFileName.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, ms_oAppSettings.p_sFolder_LibraryTiles);
+                    sPath = sPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
                         Image oImage = Image.FromFile(sPath);
@@ -308,8 +308,8 @@ namespace MelmeNia.Components
 
                 try
                 {
-                    string sPath = i_sBitmapFileName.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryTiles);
-                    sPath = sPath.Replace("<ICONS_FOLDER>", ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
+                    string sPath = i_sBitmapFileName.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, ms_oAppSettings.p_sFolder_LibraryTiles);
+                    sPath = sPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
                         Image oImage = Image.FromFile(sPath);

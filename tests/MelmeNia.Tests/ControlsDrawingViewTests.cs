@@ -3,6 +3,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using MelmeNia.Components;
 using MelmeNia.Controls;
 using MelmeNia.Data;
 using Xunit;
@@ -34,7 +35,10 @@ namespace MelmeNia.Tests
 			CDrawingLayer oTiles = oDoc.GetTilesLayer(oDoc.p_oDrawingDoc.p_oSelectedDrawing);
 
 			DrawingView oView = new DrawingView();
+			string sTilesFolder = CAppSettings.GetInstance().p_sFolder_LibraryTiles;
+			CAppSettings.GetInstance().p_sFolder_LibraryTiles = Path.GetDirectoryName(sTile);
 			using (Form oForm = ControlsUi.Host(oView, 600, 500))
+			try
 			{
 				oView.p_oDrawingDoc = oDoc.p_oDrawingDoc;
 				Assert.Equal(100, oView.p_nZoomLevel_Percentage);
@@ -54,12 +58,14 @@ namespace MelmeNia.Tests
 				Assert.True(oView.AutoScrollPosition.Y < ptScroll.Y);
 
 				// A library tile dropped on the wall lands in its tiles layer where it was dropped
-				CLibraryItem oItem = new CLibraryItem(CLibraryItem.EItemType.eTile, true, "tile.png", sTile) { p_szSize = new SizeF(300, 200) };
+				// as LibraryBrowser hands it on: the path under the tiles library's token, with a backslash
+				CLibraryItem oItem = new CLibraryItem(CLibraryItem.EItemType.eTile, true, "tile.png", CAppSettings.def_sRelativeFolder_LibraryTiles + "tile.png") { p_szSize = new SizeF(300, 200) };
 				PointF ptDrop = DocToView(oView, 10600, 10600);
 				Point ptScreen = oView.PointToScreen(Point.Round(ptDrop));
 				ControlsUi.Invoke(oView, "OnDragDrop", new DragEventArgs(new DataObject(oItem), 0, ptScreen.X, ptScreen.Y, DragDropEffects.Copy, DragDropEffects.Copy));
 				CDrawObjLibraryItem oTile = Assert.IsType<CDrawObjLibraryItem>(oTiles.p_liObjects.Single(o => o.p_sTag == null));
 				Assert.True(oTile.p_rcBoundingBoxExact.Contains(10600, 10600));
+				Assert.Equal(Color.Blue.ToArgb(), CImageManager.GetInstance().GetOriginalSizeBitmap(oItem.p_sItemPath).GetPixel(1, 1).ToArgb());
 
 				// Click selects, a drag moves, a rubber band around it selects it again
 				oTiles.Select(new System.Collections.Generic.List<CDrawObjBase>());
@@ -83,6 +89,10 @@ namespace MelmeNia.Tests
 				ControlsUi.Invoke(oView, "OnKeyDown", new KeyEventArgs(Keys.Delete));
 				Assert.True(oTile.p_bDeleted);
 				Assert.Empty(oTiles.p_liSelectedObjects);
+			}
+			finally
+			{
+				CAppSettings.GetInstance().p_sFolder_LibraryTiles = sTilesFolder;
 			}
 		}
 
