@@ -12,8 +12,8 @@ namespace MelmeNia.Controls
 	public class OutlineView : UserControl
 	{
 		static readonly Cursor s_DefaultCursor = Cursors.Default;
-		static readonly Cursor s_InsertCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.VertexInsert);
-		static readonly Cursor s_MoveCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.VertexMove);
+		static readonly Cursor s_InsertCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.eArrowClone);
+		static readonly Cursor s_MoveCursor = MelmeNia.Resources.ResourceManagerEx.GetCursor(MelmeNia.Resources.ResourceManagerEx.ECursorType.eArrowMove);
 		
 		List<VertexView> m_Polygon = new List<VertexView>();
 
@@ -530,10 +530,8 @@ namespace MelmeNia.Controls
 							break;
 						}
 					}
-					// Crossings are checked before the new position is stored, so the edge color
-					// reflects the previous position until the next move.
-					DetectEdgesCrossings();
 					m_MovingVertex.p_Point = pntLogical;
+					DetectEdgesCrossings();
 					Invalidate();
 					return;
 				}
@@ -568,17 +566,16 @@ namespace MelmeNia.Controls
 
 						if (p1 != p2)
 						{
-							// The segment is widened by the hit width to make a hit area around
-							// the edge. Zero-length edges are skipped because they cannot be
-							// widened.
+							// The hit area is the segment drawn with a pen of the hit width.
+							// Zero-length edges are skipped.
 							Pen edgeSearcher = new Pen(Color.Black, m_nEdgeHitWidth);
 							GraphicsPath edgePath = new GraphicsPath();
 
 							edgePath.AddLine(p1, p2);
-							edgePath.Widen(edgeSearcher);
+							bool bOnEdge = edgePath.IsOutlineVisible(mouse, edgeSearcher);
 
 							edgeSearcher.Dispose();
-							if (edgePath.IsVisible(mouse))
+							if (bOnEdge)
 							{
 								Cursor = s_InsertCursor;
 								m_InsertedVertex = vertexView1;

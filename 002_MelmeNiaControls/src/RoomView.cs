@@ -36,9 +36,9 @@ namespace MelmeNia.Controls
 		#region private static members
 		private static readonly SizeF s_szDefaultDocSize = new SizeF(1500, 2000);
 		private static readonly Cursor s_csDefaultCursor = Cursors.Default;
-		private static readonly Cursor s_csLinkCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.Hand);
-		private static readonly Cursor s_csLockCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.Arrow);
-		private static readonly Cursor s_csHandCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.HandMove);
+		private static readonly Cursor s_csLinkCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.eSelectHand);
+		private static readonly Cursor s_csLockCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.eArrow);
+		private static readonly Cursor s_csHandCursor = ResourceManagerEx.GetCursor(ResourceManagerEx.ECursorType.ePan);
 		private static readonly Color s_colDefaultEdges = Color.White;
 		private static readonly Color s_colDefaultPlane = Color.White;
 		private static readonly Color s_colChangingEdges = Color.LightGreen;
@@ -1308,9 +1308,9 @@ namespace MelmeNia.Controls
 					Pen penLine = new Pen(Color.Black, m_nVertexSelectionRadius);
 					GraphicsPath gpLine = new GraphicsPath();
 					gpLine.AddLine(ptDrawingScreenPos1, ptDrawingScreenPos2);
-					gpLine.Widen(penLine);
+					bool bOnEdge = gpLine.IsOutlineVisible(i_ptDrawingScreenPos, penLine);
 					penLine.Dispose();
-					if (gpLine.IsVisible(i_ptDrawingScreenPos))
+					if (bOnEdge)
 					{
 						o_oVertex1 = oVertex1;
 						o_oVertex2 = oVertex2;
