@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 
 #endregion
 
@@ -1312,6 +1313,46 @@ namespace MelmeNia.Core
 
             return lstOutPoints;
         }
+
+        /// <summary>
+        /// Tells how a shape lies against a polygon, from the polygons alone: under Mono a Region
+        /// of a room-size path is more than libgdiplus builds (a bitmap of at most 256 KB, one bit
+        /// a unit). Outlines that do not cross lie apart, or the smaller inside the larger.
+        /// ClipPolygon moves points that touch the other outline by 0.1 unit, so a shared part
+        /// within 0.1 unit along a bounding box of nothing or of the whole counts as such.
+        /// </summary>
+        /// <param name="i_arrShape">Shape points.</param>
+        /// <param name="i_pathShape">Path of the shape points.</param>
+        /// <param name="i_arrPolygon">Polygon points.</param>
+        /// <param name="i_pathPolygon">Path of the polygon points.</param>
+        /// <returns>0 they lie apart, 1 the polygon covers the shape, 2 the polygon lies inside
+        /// the shape, 3 they overlap in part.</returns>
+        public static int GetOverlap( PointF[] i_arrShape, GraphicsPath i_pathShape,
+                                       PointF[] i_arrPolygon, GraphicsPath i_pathPolygon )
+        {
+            List<PointF[]> liCommon = MathUtils.ClipPolygon( MathUtils.EClippingType.eIntersection,
+                                                             i_arrShape, i_arrPolygon, 0 );
+            if( liCommon == null )
+                return 3;
+
+            float fShapeArea = MathUtils.GetPolygonArea( i_arrShape, true );
+            float fPolygonArea = MathUtils.GetPolygonArea( i_arrPolygon, true );
+            if( liCommon.Count == 0 )
+                return ( ( fShapeArea <= fPolygonArea ) && i_pathPolygon.IsVisible( MathUtils.GetMedianPoint( i_arrShape ) ) ) ? 1
+                       : ( i_pathShape.IsVisible( MathUtils.GetMedianPoint( i_arrPolygon ) ) ? 2 : 0 );
+
+            float fCommonArea = liCommon.Sum( arrPoints => MathUtils.GetPolygonArea( arrPoints, true ) );
+            RectangleF rcShape = MathUtils.GetBoundingBox( i_arrShape ), rcPolygon = MathUtils.GetBoundingBox( i_arrPolygon );
+            float fShapeTolerance = 0.2f * ( rcShape.Width + rcShape.Height );
+            float fPolygonTolerance = 0.2f * ( rcPolygon.Width + rcPolygon.Height );
+            if( fCommonArea <= Math.Min( fShapeTolerance, fPolygonTolerance ) )
+                return 0;
+
+            if( fShapeArea - fCommonArea <= fShapeTolerance )
+                return 1;
+
+            return ( fPolygonArea - fCommonArea <= fPolygonTolerance ) ? 2 : 3;
+        } //GetOverlap
 
         /// <summary>
         /// Trims polygon points from specified side a specified size, on their bounding box points.

@@ -1468,43 +1468,6 @@ namespace MelmeNia.Data
 
 
         /// <summary>
-        /// Tells how a shape lies against a polygon: 0 apart, 1 the polygon covers the shape, 2 the
-        /// polygon lies inside the shape, 3 they overlap in part. It is told from the polygons, as
-        /// under Mono a Region of a room-size path is more than libgdiplus builds (a bitmap of at
-        /// most 256 KB, one bit a unit). Outlines that do not cross lie apart, or the smaller
-        /// inside the larger. ClipPolygon moves points that touch the other outline by 0.1 unit,
-        /// so a shared part within 0.1 unit along a bounding box of nothing or of the whole counts
-        /// as such.
-        /// </summary>
-        private static int GetOverlap( PointF[] i_arrShape, GraphicsPath i_pathShape,
-                                       PointF[] i_arrPolygon, GraphicsPath i_pathPolygon )
-        {
-            List<PointF[]> liCommon = MathUtils.ClipPolygon( MathUtils.EClippingType.eIntersection,
-                                                             i_arrShape, i_arrPolygon, 0 );
-            if( liCommon == null )
-                return 3;
-
-            float fShapeArea = MathUtils.GetPolygonArea( i_arrShape, true );
-            float fPolygonArea = MathUtils.GetPolygonArea( i_arrPolygon, true );
-            if( liCommon.Count == 0 )
-                return ( ( fShapeArea <= fPolygonArea ) && i_pathPolygon.IsVisible( MathUtils.GetMedianPoint( i_arrShape ) ) ) ? 1
-                       : ( i_pathShape.IsVisible( MathUtils.GetMedianPoint( i_arrPolygon ) ) ? 2 : 0 );
-
-            float fCommonArea = liCommon.Sum( arrPoints => MathUtils.GetPolygonArea( arrPoints, true ) );
-            RectangleF rcShape = MathUtils.GetBoundingBox( i_arrShape ), rcPolygon = MathUtils.GetBoundingBox( i_arrPolygon );
-            float fShapeTolerance = 0.2f * ( rcShape.Width + rcShape.Height );
-            float fPolygonTolerance = 0.2f * ( rcPolygon.Width + rcPolygon.Height );
-            if( fCommonArea <= Math.Min( fShapeTolerance, fPolygonTolerance ) )
-                return 0;
-
-            if( fShapeArea - fCommonArea <= fShapeTolerance )
-                return 1;
-
-            return ( fPolygonArea - fCommonArea <= fPolygonTolerance ) ? 2 : 3;
-        } //GetOverlap
-
-
-        /// <summary>
         /// Cuts selected library items with a polygon. The parts inside the polygon are kept, plus
         /// the parts outside when i_bKeepOuterPolygons is true. Each shape that is actually split
         /// is replaced by new shapes at its stack position and soft-deleted. Shapes left unchanged
@@ -1548,7 +1511,7 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                int nOverlap = GetOverlap( arrPointsOfObj, oPath, i_arrClipPolygon, oClipPath );
+                int nOverlap = MathUtils.GetOverlap( arrPointsOfObj, oPath, i_arrClipPolygon, oClipPath );
                 List<PointF[]> liPoints = null;
                 bool bKeepClliped = false;
 
@@ -1776,7 +1739,7 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                int nOverlap = GetOverlap( arrPointsOfObj, oPath, arrPointsHole, oHolePath );
+                int nOverlap = MathUtils.GetOverlap( arrPointsOfObj, oPath, arrPointsHole, oHolePath );
                 List<PointF[]> liPoints = null;
                 bool bKeepChanged = false;
 

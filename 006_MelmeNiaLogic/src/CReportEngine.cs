@@ -84,7 +84,6 @@ namespace MelmeNia.Logic
         // Get tiles plane
 
         CDrawObjBase oFrameObject = m_oRoomDocument.GetFrameObject(oDrawingLayer_Tile);
-        Region oFrameRegion = new Region(oFrameObject.p_pathOutline);
         PointF[] arrFramePolygon = oFrameObject.p_pathOutline.PathPoints;
 
         // Get tile summaries
@@ -124,31 +123,29 @@ namespace MelmeNia.Logic
           // is 100 or less, so slivers and strips do not raise outside, edge or overlap flags.
           if (i_bCheckTilesLocation && szTileSize_CM_A.Width > 10 && szTileSize_CM_A.Height > 10 && fTilePolygonArea_A > 100)
           {
-            Region oTileRegion_A = new Region(oDrawObjLibraryItem_Tile_A.p_pathOutline);
-            Region oTileRegion_BackupA = new Region(oDrawObjLibraryItem_Tile_A.p_pathOutline);
             PointF[] arrTilePolygon_A = oDrawObjLibraryItem_Tile_A.p_pathOutline.PathPoints;
             float fTilePolgonArea_A = MathUtils.GetPolygonArea(arrTilePolygon_A, true);
 
             // Check tile is outside of plane AND/OR is on edges of plane
 
-            oTileRegion_A.Intersect(oFrameRegion);
+            int nOverlap = MathUtils.GetOverlap(arrTilePolygon_A, oDrawObjLibraryItem_Tile_A.p_pathOutline, arrFramePolygon, oFrameObject.p_pathOutline);
 
             bool bTileOutsidePlane = false;
             bool bTileOnPlaneEdges = false;
-            // An empty intersection with the frame means the tile lies wholly outside the plane,
-            // so its area and joint are left out of the totals.
-            if (oTileRegion_A.IsEmpty(i_oGraphics))
+            // A tile apart from the frame lies wholly outside the plane, so its area and joint are
+            // left out of the totals.
+            if (nOverlap == 0)
             {
               // Tile is outside of plane
 
               bTileOutsidePlane = true;
               bCalculateJoint_A = false; // note: don't calculate joint
             }
-            else if (!oTileRegion_A.Equals(oTileRegion_BackupA, i_oGraphics))
+            else if (nOverlap != 1)
             {
-              // Tile is partially clipped by plane region
+              // Tile is partially clipped by plane
 
-              if (oTileRegion_A.Equals(oFrameRegion, i_oGraphics)) // edge touched plane edge
+              if (nOverlap == 2) // plane lies inside the tile
               {
                 // Tile edge is on the plane edges
 
@@ -184,14 +181,7 @@ namespace MelmeNia.Logic
               if (bTileOnPlaneEdges) oTileSummary_A.p_bTileOnPlaneEdges = true;
             }
 
-            // Free unmanaged objects
-
-            oTileRegion_A.Dispose();
-            oTileRegion_BackupA.Dispose();
-
             // Determine tiles intersection with other tiles
-
-            oTileRegion_A = new Region(oDrawObjLibraryItem_Tile_A.p_pathOutline);
 
             // Pairs are compared only forward from the current tile, so each pair is checked once
             // and only the earlier tile of an overlapping pair gets the intersection flag.
@@ -206,16 +196,14 @@ namespace MelmeNia.Logic
                 continue;
               }
 
-              // The cheap bounding box test runs before building regions and clipping polygons.
+              // The cheap bounding box test runs before comparing and clipping polygons.
               if (oDrawObjLibraryItem_Tile_A.p_rcBoundingBox.IntersectsWith(oDrawObjLibraryItem_Tile_B.p_rcBoundingBox))
               {
                 // Check if both tiles are intersecting
 
-                Region oTileRegion_B = new Region(oDrawObjLibraryItem_Tile_B.p_pathOutline);
-                oTileRegion_B.Intersect(oTileRegion_A);
-                if (!oTileRegion_B.IsEmpty(i_oGraphics))
+                PointF[] arrTilePolygon_B = oDrawObjLibraryItem_Tile_B.p_pathOutline.PathPoints;
+                if (MathUtils.GetOverlap(arrTilePolygon_B, oDrawObjLibraryItem_Tile_B.p_pathOutline, arrTilePolygon_A, oDrawObjLibraryItem_Tile_A.p_pathOutline) != 0)
                 {
-                  PointF[] arrTilePolygon_B = oDrawObjLibraryItem_Tile_B.p_pathOutline.PathPoints;
                   List<PointF[]> liClippedPolygons = MathUtils.ClipPolygon(EClippingType.eIntersection, arrTilePolygon_A, arrTilePolygon_B, 0);
 
                   if (liClippedPolygons != null && liClippedPolygons.Count > 0)
@@ -233,10 +221,8 @@ namespace MelmeNia.Logic
                     }
                   }
                 }
-                oTileRegion_B.Dispose();
               }
             }
-            oTileRegion_A.Dispose();
           }
 
           // Tiles flagged as on the edges or overlapping still count; only tiles wholly outside
@@ -250,10 +236,6 @@ namespace MelmeNia.Logic
             oJointSummary_A.p_fSumJointArea += fJointPolygonArea_A - fTilePolygonArea_MetersSquare_A;
           }
         }
-
-        // Free region
-
-        oFrameRegion.Dispose();
       }
 
       // Get tiles under objects
@@ -284,9 +266,8 @@ namespace MelmeNia.Logic
             // beneath them.
             if (!oDrawObjLibraryItem_Object.p_oLibraryItem.p_bCheckTiles) continue;
 
-            // Get object region and points
+            // Get object points
 
-            Region oObjectRegion = new Region(oDrawObjLibraryItem_Object.p_pathOutline);
             PointF[] arrObjectPolygon = oDrawObjLibraryItem_Object.p_pathOutline.PathPoints;
 
             // Get object summary
@@ -300,25 +281,23 @@ namespace MelmeNia.Logic
                 continue;
               }
 
-              Region oTileRegion = new Region(oDrawObjLibraryItem_Tile.p_pathOutline);
-              Region oTileRegionBackup = new Region(oDrawObjLibraryItem_Tile.p_pathOutline);
               PointF[] arrTilePolygon = oDrawObjLibraryItem_Tile.p_pathOutline.PathPoints;
               float fTilePolgonArea = MathUtils.GetPolygonArea(arrTilePolygon, true);
 
               // Check tile is under object
 
-              oTileRegion.Intersect(oObjectRegion);
+              int nOverlap = MathUtils.GetOverlap(arrTilePolygon, oDrawObjLibraryItem_Tile.p_pathOutline, arrObjectPolygon, oDrawObjLibraryItem_Object.p_pathOutline);
 
               bool bTilesUnderObject = false;
-              if (!oTileRegion.IsEmpty(i_oGraphics))
+              if (nOverlap != 0)
               {
                 // A tile fully inside the object, or an object fully inside the tile, counts as
                 // covered without clipping.
-                if (oTileRegion.Equals(oTileRegionBackup, i_oGraphics)) // tile region has intersection with object region - tile is under object
+                if (nOverlap == 1) // object covers the tile - tile is under object
                 {
                   bTilesUnderObject = true;
                 }
-                else if (oTileRegion.Equals(oObjectRegion, i_oGraphics)) // object region has interseciton with tile region - tile under object
+                else if (nOverlap == 2) // object lies inside the tile - tile under object
                 {
                   bTilesUnderObject = true;
                 }
@@ -347,16 +326,7 @@ namespace MelmeNia.Logic
               {
                 oReportData.GetObjectSummary(oDrawObjLibraryItem_Object).p_bTilesUnderObject = true;
               }
-
-              // Free unmanaged objects
-
-              oTileRegion.Dispose();
-              oTileRegionBackup.Dispose();
             }
-
-            // Free unmanaged objects
-
-            oObjectRegion.Dispose();
           }
         }
       }

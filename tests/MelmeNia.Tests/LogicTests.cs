@@ -78,11 +78,11 @@ namespace MelmeNia.Tests
 			return Regex.Match(i_sHtml, "<tr>(?:(?!<tr>).)*<td>" + i_sTileName + "</td>.*?</tr>").Value;
 		}
 
-		// Room 1300 x 1500 x 1200 (libgdiplus makes regions of at most about 2 m2)
+		// Room 3000 x 4000 x 2200
 		[Fact]
 		public void TilesReport_WallAndFloor_CountsPiecesPacketsPricesAndWarnings()
 		{
-			CRoomDocument oDoc = Room(1300, 1500, 1200);
+			CRoomDocument oDoc = Room(3000, 4000, 2200);
 			CDrawingSet oFloor = oDoc.GetFloor();
 			CDrawingLayer oWallTiles = oDoc.GetTilesLayer(Wall(oDoc)), oFloorTiles = oDoc.GetTilesLayer(oFloor);
 			// Wall: 10 tiles of 0.09 m2 in packets of 0.4477 m2 (5 tiles) at 10 a m2: 2.01 packets, so 3 whole ones
@@ -92,7 +92,7 @@ namespace MelmeNia.Tests
 			CLibraryItem oFloorTile = Item(CLibraryItem.EItemType.eTile, "b_floor", 400, 250, false, 1, 3);
 			Put(oDoc, oFloorTiles, oFloorTile, 0, 0);
 			Put(oDoc, oFloorTiles, oFloorTile, 200, 0);
-			Put(oDoc, oFloorTiles, oFloorTile, 1000, 1300);
+			Put(oDoc, oFloorTiles, oFloorTile, 2800, 3900);
 			Put(oDoc, oFloorTiles, oFloorTile, 5000, 5000);
 			Put(oDoc, oDoc.GetObjectsLayer(oFloor), Item(CLibraryItem.EItemType.eObject, "c_object", 100, 100, true, 1, 0), 50, 50);
 
@@ -111,7 +111,7 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void TilesReport_OneTileNoWarnings_HidesTheNotesAndHasNoTotalCell()
 		{
-			CRoomDocument oDoc = Room(1300, 1500, 1200);
+			CRoomDocument oDoc = Room(3000, 4000, 2200);
 			Put(oDoc, oDoc.GetTilesLayer(Wall(oDoc)), Item(CLibraryItem.EItemType.eTile, "a_wall", 300, 200, true, 0.06f, 10), 100, 100);
 
 			string sHtml = Report(w => new CReportTiles(oDoc, w).GetHtmlReport);
@@ -138,7 +138,7 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void JointsReport_SumsAreaAndWeightPerJointColour()
 		{
-			CRoomDocument oDoc = Room(1300, 1500, 1200);
+			CRoomDocument oDoc = Room(3000, 4000, 2200);
 			CLibraryItem oTile = Item(CLibraryItem.EItemType.eTile, "d_tile", 300, 300, true, 1, 10);
 			CDrawObjLibraryItem[] arrBlue = { Put(oDoc, oDoc.GetTilesLayer(Wall(oDoc)), oTile, 0, 0, 10, Color.Blue),
 				Put(oDoc, oDoc.GetTilesLayer(oDoc.GetFloor()), oTile, 400, 0, 10, Color.FromArgb(128, Color.Blue)) };
