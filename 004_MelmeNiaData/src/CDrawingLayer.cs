@@ -1482,10 +1482,9 @@ namespace MelmeNia.Data
             if( ( i_oGraphics == null ) || ( i_arrClipPolygon == null ) || ( i_arrClipPolygon.Length == 0 ) )
                 return;
 
-            //build clip region
+            //build clip path
             GraphicsPath oClipPath = new GraphicsPath();
             oClipPath.AddPolygon( i_arrClipPolygon );
-            Region oClipRegion = new Region( oClipPath );
 
             //save state of selected objects
             CUndoStep oUndoStep = p_oDrawing.p_oDrawingDoc.p_oUndoManager.CreateUndoStep(this);
@@ -1512,16 +1511,13 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                Region oRegion = new Region( oPath );
-                Region oRegionClone = new Region( oPath );
-
-                oRegion.Intersect( oClipRegion );
+                int nOverlap = MathUtils.GetOverlap( arrPointsOfObj, oPath, i_arrClipPolygon, oClipPath );
                 List<PointF[]> liPoints = null;
                 bool bKeepClliped = false;
 
                 // The shape lies completely outside the polygon. When outer parts are kept it
                 // stays as it is; otherwise it is deleted with nothing to replace it.
-                if( oRegion.IsEmpty( i_oGraphics ) )
+                if( nOverlap == 0 )
                 { //nothing to clip
                     if( i_bKeepOuterPolygons )
                     { //keep object as it is
@@ -1536,7 +1532,7 @@ namespace MelmeNia.Data
                 { //clip
                     // The polygon covers the whole shape, so clipping would reproduce it. It stays
                     // unchanged.
-                    if( oRegion.Equals( oRegionClone, i_oGraphics ) )
+                    if( nOverlap == 1 )
                     { //would have intersection equal to initial figure -> ignore it
                         liNewCrObjects.Add( oLibObj );
                         setNewSelection.Add( oLibObj );
@@ -1545,7 +1541,7 @@ namespace MelmeNia.Data
 
                     // The polygon lies wholly inside the shape, so the intersection is the polygon
                     // itself. The polygon's own points are used instead of a computed clip.
-                    if( oRegion.Equals( oClipRegion, i_oGraphics ) )
+                    if( nOverlap == 2 )
                     { //clip region completely inside of initial figure -> just keep clip region
                         liPoints = new List<PointF[]>();
                         liPoints.Add( i_arrClipPolygon );
@@ -1713,10 +1709,9 @@ namespace MelmeNia.Data
             if( ( i_oGraphics == null ) || ( arrPointsHole == null ) || ( arrPointsHole.Length == 0 ) )
                 return;
 
-            //build hole region
+            //build hole path
             GraphicsPath oHolePath = new GraphicsPath();
             oHolePath.AddPolygon( arrPointsHole );
-            Region oHoleRegion = new Region( oHolePath );
 
             //save state of involved objects
             CUndoStep oUndoStep = p_oDrawing.p_oDrawingDoc.p_oUndoManager.CreateUndoStep(this);
@@ -1744,28 +1739,25 @@ namespace MelmeNia.Data
 
                 GraphicsPath oPath = new GraphicsPath();
                 oPath.AddPolygon( arrPointsOfObj );
-                Region oRegion = new Region( oPath );
-                Region oRegionClone = new Region( oPath );
-
-                oRegion.Intersect( oHoleRegion );
+                int nOverlap = MathUtils.GetOverlap( arrPointsOfObj, oPath, arrPointsHole, oHolePath );
                 List<PointF[]> liPoints = null;
                 bool bKeepChanged = false;
 
-                if( oRegion.IsEmpty( i_oGraphics ) )
+                if( nOverlap == 0 )
                 { //no intersection with the hole -> ignore it
                     continue;
                 } //if
 
                 // The shape lies completely inside the hole: it is kept when inner parts are kept,
                 // otherwise deleted with no pieces.
-                if( oRegion.Equals( oRegionClone, i_oGraphics ) )
+                if( nOverlap == 1 )
                 { //object is completely inside of the hole
                     if( i_bKeepInnerPolygons )
                         continue;
 
                     bKeepChanged = true;
                 }
-                else if( oRegion.Equals( oHoleRegion, i_oGraphics ) )
+                else if( nOverlap == 2 )
                 { //hole is completely inside of the object -> just ignore it
                     continue;
                 }
