@@ -13,5 +13,16 @@ namespace MelmeNia.Data
 
             return i_sCaption.Replace( "&&", "\u0001" ).Replace( "&", string.Empty ).Replace( '\u0001', '&' );
         }
+
+        /// <summary>
+        /// Appends ':' to a label or message text unless it already ends with one. Null stays null.
+        /// </summary>
+        public static string AddColon( this string i_sText )
+        {
+            if( i_sText == null || i_sText.EndsWith( ":" ) )
+                return i_sText;
+
+            return i_sText + ":";
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace MelmeNia.Forms
 		private ToolStripStatusLabel m_lblLayerInfo;
 		private ToolStripStatusLabel m_lblZoom;
 		private ToolStripStatusLabel m_lblPosition;
+		private ToolStripStatusLabel m_lblMode;
 		private ToolStripProgressBar m_pbProgress;
 		private SplitContainer m_splMain;
 		private DrawingView m_oDrawingView;
@@ -86,6 +87,7 @@ namespace MelmeNia.Forms
 			m_lblLayerInfo = new ToolStripStatusLabel();
 			m_lblZoom = new ToolStripStatusLabel();
 			m_lblPosition = new ToolStripStatusLabel();
+			m_lblMode = new ToolStripStatusLabel();
 			m_pbProgress = new ToolStripProgressBar();
 			m_splMain = new SplitContainer();
 			m_oDrawingView = new DrawingView();
@@ -167,7 +169,7 @@ namespace MelmeNia.Forms
 			m_lblStatus.Spring = true;
 			m_lblStatus.TextAlign = ContentAlignment.MiddleLeft;
 			m_pbProgress.Visible = false;
-			m_stsMain.Items.AddRange(new ToolStripItem[] { m_lblStatus, m_lblLayerInfo, m_lblZoom, m_lblPosition, m_pbProgress });
+			m_stsMain.Items.AddRange(new ToolStripItem[] { m_lblStatus, m_lblLayerInfo, m_lblZoom, m_lblPosition, m_pbProgress, m_lblMode });
 
 			// Layer strips above the plan view
 			InitLayerStrip(m_tsTilesLayer, LayerToolStrip.ELayerType.eTiles, "Tiles");
@@ -249,10 +251,15 @@ namespace MelmeNia.Forms
 		#endregion
 
 		#region document
+		/// <summary>
+		/// A new room of the size that File > New offers (the demo room's size).
+		/// </summary>
 		private static CRoomDocument CreateNewDocument()
 		{
 			CRoomDocument oRoomDocument = new CRoomDocument();
-			oRoomDocument.ApplyRoomSettings(oRoomDocument.p_oRoomSettings);
+			CRoomSettings oRoomSettings = oRoomDocument.p_oRoomSettings.CloneRoomSettings();
+			oRoomSettings.SetRoomSize(DemoDefs.def_fDemoRoomDocumentWidth, DemoDefs.def_fDemoRoomDocumentLength, DemoDefs.def_fDemoRoomDocumentHeight);
+			oRoomDocument.ApplyRoomSettings(oRoomSettings);
 			return oRoomDocument;
 		}
 
@@ -264,6 +271,7 @@ namespace MelmeNia.Forms
 			m_oRoomDocument.p_oDrawingDoc.p_bModified = false;
 			UpdateLayerStrips();
 			UpdateTitle();
+			m_oDrawingView.CenterView();
 			m_oDrawingView.Invalidate();
 		}
 
@@ -375,6 +383,7 @@ namespace MelmeNia.Forms
 			if (RegistrationManager.sp_bDemoMode)
 				sTitle += " - Demo mode";
 			Text = sTitle;
+			m_lblMode.Text = RegistrationManager.sp_bDemoMode ? "Demo mode" : string.Empty;
 		}
 
 		public void SetStatusText(string i_sText)
@@ -822,6 +831,12 @@ namespace MelmeNia.Forms
 		#endregion
 
 		#region form events
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			m_oDrawingView.CenterView();
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			if (!AskToSaveModified())
