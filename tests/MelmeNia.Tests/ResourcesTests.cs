@@ -62,9 +62,11 @@ namespace MelmeNia.Tests
 				"OldPictureFiles", "Resources_Image_Save_Filter" })
 				dlg.Filter = ResourceManagerEx.GetString(sKey);
 			foreach (string sKey in new[] { "directory_dir_name_configuration_files", "directory_dir_name_jobs",
-				"directory_dir_name_library_objects", "directory_dir_name_library_objects3d", "TextFmt_Dir_Block",
-				"TextFmt_Dir_Material" })
+				"directory_dir_name_library_objects", "directory_dir_name_library_objects3d" })
 				Assert.True(ResourceManagerEx.GetString(sKey).IndexOfAny("<>:\"/\\|?*".ToCharArray()) < 0, sKey);
+			// A tile dragged from a library keeps its path relative to the library marker.
+			Assert.Equal(MelmeNia.Components.CAppSettings.def_sRelativeFolder_LibraryTiles, ResourceManagerEx.GetString("TextFmt_Dir_Block"));
+			Assert.Equal(MelmeNia.Components.CAppSettings.def_sRelativeFolder_LibraryObjects, ResourceManagerEx.GetString("TextFmt_Dir_Material"));
 			Assert.DoesNotContain(" ", ResourceManagerEx.GetString("L.Floor"));
 		}
 
