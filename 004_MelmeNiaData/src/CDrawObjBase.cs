@@ -278,9 +278,9 @@ namespace MelmeNia.Data {
 			}
 			set {
 				colSelectedOutline = value;
-				// A 50 percent hatch over a transparent background lets the shape stay partly
-				// visible beneath the selection outline.
-				penSelectedOutline = new Pen(new HatchBrush(HatchStyle.Percent50, colSelectedOutline, Color.Transparent), fSelectedOutlineSize);
+				// A dotted line lets the shape stay partly visible beneath the selection outline
+				// (libgdiplus draws nothing with a pen made of a hatch brush).
+				penSelectedOutline = new Pen(colSelectedOutline, fSelectedOutlineSize) { DashStyle = DashStyle.Dot };
 				// To draw (contained) outline
 				penSelectedOutline.Alignment = PenAlignment.Inset;
 			}
