@@ -66,12 +66,13 @@ namespace MelmeNia.Forms
 			InitializeComponent();
 			RegistrationManager.InitLicense(CoreUtils.GetApplicationDataFolder());
 
-			CDrawingDoc.sp_evModifiedFlagChanged += delegate (bool i_bModified) { UpdateTitle(); };
-			CDrawingDoc.sp_evSelectedDrawingChanged += delegate (CDrawingSet i_oDrawing) { UpdateLayerStrips(); };
+			CDrawingDoc.sp_evModifiedFlagChanged += OnModifiedFlagChanged;
+			CDrawingDoc.sp_evSelectedDrawingChanged += OnSelectedDrawingChanged;
+			CDrawingLayer.sp_evSelectedObjectsMoved += OnSelectedObjectsMoved;
 
 			m_oMRUManager = new CMRUManager(sm_oAppSettings.p_nMRUItems);
 			m_oMRUManager.p_evItemsChanged += OnMRUItemsChanged;
-			MRUMenuItem.sp_evOnClick += delegate (MRUMenuItem i_oItem) { if (AskToSaveModified()) OpenDocument(i_oItem.p_sFilePath); };
+			MRUMenuItem.sp_evOnClick += OnMRUItemClick;
 			m_oMRUManager.SetItems(LoadMRUItems());
 
 			ApplySettings();
@@ -118,24 +119,24 @@ namespace MelmeNia.Forms
 					Item("&Undo", OnUndo, Keys.Control | Keys.Z),
 					Item("&Redo", OnRedo, Keys.Control | Keys.Y),
 					new ToolStripSeparator(),
-					Item("Cu&t", delegate { RunOnPlane(p => p.CutSelectedObjects()); }, Keys.Control | Keys.X),
-					Item("&Copy", delegate { RunOnPlane(p => p.CopySelectedObjects()); }, Keys.Control | Keys.C),
-					Item("&Paste", delegate { RunOnPlane(p => p.PasteSelectedObjects()); }, Keys.Control | Keys.V),
-					Item("&Delete", delegate { RunOnPlane(p => p.RemoveSelectedObjects()); }, Keys.Delete),
+					Item("Cu&t", delegate { RunOnPlane(p => p.CutSelectedObjects(), true); }, Keys.Control | Keys.X),
+					Item("&Copy", delegate { RunOnPlane(p => p.CopySelectedObjects(), false); }, Keys.Control | Keys.C),
+					Item("&Paste", delegate { RunOnPlane(p => p.PasteSelectedObjects(), true); }, Keys.Control | Keys.V),
+					Item("&Delete", delegate { RunOnPlane(p => p.RemoveSelectedObjects(), true); }, Keys.Delete),
 					new ToolStripSeparator(),
-					Item("Bring to &front", delegate { RunOnPlane(p => p.BringToFrontSelectedObjects()); }, Keys.None),
-					Item("Send to &back", delegate { RunOnPlane(p => p.SendToBackSelectedObjects()); }, Keys.None),
-					Item("Centre &horizontally", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eHorizontally)); }, Keys.None),
-					Item("Centre &vertically", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eVertically)); }, Keys.None),
-					Item("Centre &both", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eBoth)); }, Keys.None),
+					Item("Bring to &front", delegate { RunOnPlane(p => p.BringToFrontSelectedObjects(), true); }, Keys.None),
+					Item("Send to &back", delegate { RunOnPlane(p => p.SendToBackSelectedObjects(), true); }, Keys.None),
+					Item("Centre &horizontally", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eHorizontally), true); }, Keys.None),
+					Item("Centre &vertically", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eVertically), true); }, Keys.None),
+					Item("Centre &both", delegate { RunOnPlane(p => p.CenterSelectedObjects(ECenterMode.eBoth), true); }, Keys.None),
 					new ToolStripSeparator(),
 					Item("P&roperties...", delegate { EditDrawingProperties(m_oRoomDocument.p_oDrawingDoc.p_oSelectedDrawing); }, Keys.Alt | Keys.Enter),
 					Item("&Select by criteria...", OnSelectByCriteria, Keys.None)),
 				Menu("&Tiles",
-					Item("Clip to &frame", delegate { RunOnDocument(d => d.ClipObjectsToFrame(m_oDrawingView.CreateGraphics())); }, Keys.None),
-					Item("Clip &along frame", delegate { RunOnDocument(d => d.ClipObjectsAlongFrame(m_oDrawingView.CreateGraphics())); }, Keys.None),
-					Item("Make &hole", delegate { RunOnDocument(d => d.MakeHoleInTiles(m_oDrawingView.CreateGraphics())); }, Keys.None),
-					Item("Make &contour", delegate { RunOnDocument(d => d.MakeContourInTiles(m_oDrawingView.CreateGraphics())); }, Keys.None),
+					Item("Clip to &frame", delegate { RunOnDocument(d => { using (Graphics g = m_oDrawingView.CreateGraphics()) d.ClipObjectsToFrame(g); }, true); }, Keys.None),
+					Item("Clip &along frame", delegate { RunOnDocument(d => { using (Graphics g = m_oDrawingView.CreateGraphics()) d.ClipObjectsAlongFrame(g); }, true); }, Keys.None),
+					Item("Make &hole", delegate { RunOnDocument(d => { using (Graphics g = m_oDrawingView.CreateGraphics()) d.MakeHoleInTiles(g); }, true); }, Keys.None),
+					Item("Make &contour", delegate { RunOnDocument(d => { using (Graphics g = m_oDrawingView.CreateGraphics()) d.MakeContourInTiles(g); }, true); }, Keys.None),
 					Item("&Trim...", OnTrim, Keys.None)),
 				Menu("&View",
 					Item("Zoom &in", delegate { m_oDrawingView.ZoomIn(); }, Keys.Control | Keys.Add),
@@ -145,9 +146,9 @@ namespace MelmeNia.Forms
 				Menu("&Room",
 					Item("Room &settings...", OnRoomSettings, Keys.None),
 					new ToolStripSeparator(),
-					Item("&Next wall", delegate { RunOnDocument(d => d.SelectNextWall()); }, Keys.Control | Keys.PageDown),
-					Item("&Previous wall", delegate { RunOnDocument(d => d.SelectPrevWall()); }, Keys.Control | Keys.PageUp),
-					Item("&Floor", delegate { RunOnDocument(d => d.SelectFloor()); }, Keys.Control | Keys.Home),
+					Item("&Next wall", delegate { RunOnDocument(d => d.SelectNextWall(), false); }, Keys.Control | Keys.PageDown),
+					Item("&Previous wall", delegate { RunOnDocument(d => d.SelectPrevWall(), false); }, Keys.Control | Keys.PageUp),
+					Item("&Floor", delegate { RunOnDocument(d => d.SelectFloor(), false); }, Keys.Control | Keys.Home),
 					new ToolStripSeparator(),
 					Item("&Joint colour...", OnJointColor, Keys.None),
 					Item("&3D view...", delegate { new RoomView3DForm(m_oRoomDocument).ShowDialog(this); }, Keys.F5)),
@@ -183,6 +184,7 @@ namespace MelmeNia.Forms
 				m_lblPosition.Text = string.Format("{0:0} x {1:0} mm", i_ptPos.X, i_ptPos.Y);
 			};
 			m_oDrawingView.MouseUp += delegate { UpdateLayerInfo(); };
+			m_oDrawingView.DragDrop += delegate { OnDocumentChanged(true); };
 
 			// Libraries
 			InitBrowser(m_oTilesBrowser, CLibraryItem.EItemType.eTile);
@@ -403,8 +405,8 @@ namespace MelmeNia.Forms
 				m_lblLayerInfo.Text = string.Empty;
 				return;
 			}
-			m_lblLayerInfo.Text = string.Format("{0}: {1:0.00} m², {2} pcs, {3} cut",
-				oPlane.p_sDrawingLabel,
+			m_lblLayerInfo.Text = string.Format("{0}{1:0.00} m², {2} pcs, {3} cut",
+				string.IsNullOrEmpty(oPlane.p_sDrawingLabel) ? string.Empty : oPlane.p_sDrawingLabel + ": ",
 				m_oRoomDocument.GetUsedArea(oLayer) / 1000000f,
 				m_oRoomDocument.GetObjectsCount(oLayer),
 				m_oRoomDocument.GetClippedObjectsCount(oLayer));
@@ -430,19 +432,29 @@ namespace MelmeNia.Forms
 		#endregion
 
 		#region plane and layers
-		private void RunOnPlane(Action<CDrawingSet> i_delCommand)
+		private void RunOnPlane(Action<CDrawingSet> i_delCommand, bool i_bModifies)
 		{
 			CDrawingSet oPlane = m_oRoomDocument.p_oDrawingDoc.p_oSelectedDrawing;
 			if (oPlane == null)
 				return;
 			i_delCommand(oPlane);
-			m_oDrawingView.Invalidate();
-			UpdateLayerInfo();
+			OnDocumentChanged(i_bModifies);
 		}
 
-		private void RunOnDocument(Action<CRoomDocument> i_delCommand)
+		private void RunOnDocument(Action<CRoomDocument> i_delCommand, bool i_bModifies)
 		{
 			i_delCommand(m_oRoomDocument);
+			OnDocumentChanged(i_bModifies);
+		}
+
+		/// <summary>
+		/// Redraws the plan and the layer's counts after a command; an edit marks the document
+		/// modified, which puts the '*' in the title.
+		/// </summary>
+		private void OnDocumentChanged(bool i_bModified)
+		{
+			if (i_bModified)
+				m_oRoomDocument.p_oDrawingDoc.p_bModified = true;
 			m_oDrawingView.Invalidate();
 			UpdateLayerInfo();
 		}
@@ -454,6 +466,10 @@ namespace MelmeNia.Forms
 				return;
 			CDrawingLayer oTilesLayer = m_oRoomDocument.GetTilesLayer(oPlane);
 			CDrawingLayer oObjectsLayer = m_oRoomDocument.GetObjectsLayer(oPlane);
+			// A plane read from a file has its first layer selected; the strips offer only the
+			// tiles and objects layers, and a new plane starts on the tiles layer.
+			if (oPlane.p_oSelectedLayer != oTilesLayer && oPlane.p_oSelectedLayer != oObjectsLayer)
+				oPlane.SelectLayer(oTilesLayer);
 			m_tsTilesLayer.SetLayerSelection(oTilesLayer != null && oPlane.p_oSelectedLayer == oTilesLayer);
 			m_tsObjectsLayer.SetLayerSelection(oObjectsLayer != null && oPlane.p_oSelectedLayer == oObjectsLayer);
 			UpdateLayerInfo();
@@ -487,7 +503,7 @@ namespace MelmeNia.Forms
 			if (i_oDrawing == null)
 				return DialogResult.Cancel;
 			DialogResult eResult = new DrawObjPropertiesForm(i_oDrawing).ShowDialog(this);
-			m_oDrawingView.Invalidate();
+			OnDocumentChanged(eResult == DialogResult.OK);
 			return eResult;
 		}
 
@@ -510,6 +526,7 @@ namespace MelmeNia.Forms
 				Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(94, 80) };
 				Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(175, 80) };
 				cbSide.Items.AddRange(new object[] { MathUtils.ETrimmingSide.eTop, MathUtils.ETrimmingSide.eRight, MathUtils.ETrimmingSide.eBottom, MathUtils.ETrimmingSide.eLeft });
+				cbSide.Format += delegate (object s, ListControlConvertEventArgs e) { e.Value = e.Value.ToString().Substring(1); };
 				cbSide.SelectedIndexChanged += delegate
 				{
 					MathUtils.ETrimmingSide eSide = (MathUtils.ETrimmingSide)cbSide.SelectedItem;
@@ -533,7 +550,7 @@ namespace MelmeNia.Forms
 					return;
 				MathUtils.ETrimmingSide eTrimSide = (MathUtils.ETrimmingSide)cbSide.SelectedItem;
 				float fSize = (float)numSize.Value;
-				RunOnDocument(d => d.TrimObjects(eTrimSide, fSize, true));
+				RunOnDocument(d => d.TrimObjects(eTrimSide, fSize, true), true);
 			}
 		}
 		#endregion
@@ -580,18 +597,18 @@ namespace MelmeNia.Forms
 
 		private void OnUndo(object sender, EventArgs e)
 		{
-			if (!m_oRoomDocument.p_oDrawingDoc.p_oUndoManager.Undo())
+			bool bDone = m_oRoomDocument.p_oDrawingDoc.p_oUndoManager.Undo();
+			if (!bDone)
 				SetStatusText("Nothing to undo.");
-			m_oDrawingView.Invalidate();
-			UpdateLayerInfo();
+			OnDocumentChanged(bDone);
 		}
 
 		private void OnRedo(object sender, EventArgs e)
 		{
-			if (!m_oRoomDocument.p_oDrawingDoc.p_oUndoManager.Redo())
+			bool bDone = m_oRoomDocument.p_oDrawingDoc.p_oUndoManager.Redo();
+			if (!bDone)
 				SetStatusText("Nothing to redo.");
-			m_oDrawingView.Invalidate();
-			UpdateLayerInfo();
+			OnDocumentChanged(bDone);
 		}
 
 		private void OnSelectByCriteria(object sender, EventArgs e)
@@ -615,7 +632,7 @@ namespace MelmeNia.Forms
 			m_oRoomDocument.ApplyRoomSettings(frmRoomSettings.p_oRoomSettings);
 			m_oDrawingView.p_oDrawingDoc = m_oRoomDocument.p_oDrawingDoc;
 			UpdateLayerStrips();
-			m_oDrawingView.Invalidate();
+			OnDocumentChanged(true);
 		}
 
 		/// <summary>
@@ -638,7 +655,7 @@ namespace MelmeNia.Forms
 			else
 				oRoomSettings.p_colWallJointColor = frmJointColor.p_colColor;
 			m_oRoomDocument.ApplyRoomSettings(oRoomSettings);
-			m_oDrawingView.Invalidate();
+			OnDocumentChanged(true);
 		}
 
 		private LibraryBrowser ActiveBrowser()
@@ -831,6 +848,36 @@ namespace MelmeNia.Forms
 		#endregion
 
 		#region form events
+		private void OnModifiedFlagChanged(bool i_bModified)
+		{
+			UpdateTitle();
+		}
+
+		private void OnSelectedDrawingChanged(CDrawingSet i_oDrawing)
+		{
+			UpdateLayerStrips();
+		}
+
+		private void OnSelectedObjectsMoved(CDrawingLayer i_oLayer, List<CDrawObjBase> i_liObjects)
+		{
+			m_oRoomDocument.p_oDrawingDoc.p_bModified = true;
+		}
+
+		private void OnMRUItemClick(MRUMenuItem i_oItem)
+		{
+			if (AskToSaveModified())
+				OpenDocument(i_oItem.p_sFilePath);
+		}
+
+		protected override void Dispose(bool i_bDisposing)
+		{
+			CDrawingDoc.sp_evModifiedFlagChanged -= OnModifiedFlagChanged;
+			CDrawingDoc.sp_evSelectedDrawingChanged -= OnSelectedDrawingChanged;
+			CDrawingLayer.sp_evSelectedObjectsMoved -= OnSelectedObjectsMoved;
+			MRUMenuItem.sp_evOnClick -= OnMRUItemClick;
+			base.Dispose(i_bDisposing);
+		}
+
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
