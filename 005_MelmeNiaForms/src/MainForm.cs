@@ -122,7 +122,7 @@ namespace MelmeNia.Forms
 					Item("Cu&t", delegate { RunOnPlane(p => p.CutSelectedObjects(), true); }, Keys.Control | Keys.X),
 					Item("&Copy", delegate { RunOnPlane(p => p.CopySelectedObjects(), false); }, Keys.Control | Keys.C),
 					Item("&Paste", delegate { RunOnPlane(p => p.PasteSelectedObjects(), true); }, Keys.Control | Keys.V),
-					Item("&Delete", delegate { RunOnPlane(p => p.RemoveSelectedObjects(), true); }, Keys.Delete),
+					Item("&Delete", delegate { RunOnPlane(p => p.RemoveSelectedObjects(), true); }, Keys.None),
 					new ToolStripSeparator(),
 					Item("Bring to &front", delegate { RunOnPlane(p => p.BringToFrontSelectedObjects(), true); }, Keys.None),
 					Item("Send to &back", delegate { RunOnPlane(p => p.SendToBackSelectedObjects(), true); }, Keys.None),
@@ -185,6 +185,9 @@ namespace MelmeNia.Forms
 			};
 			m_oDrawingView.MouseUp += delegate { UpdateLayerInfo(); };
 			m_oDrawingView.DragDrop += delegate { OnDocumentChanged(true); };
+			// The plan view deletes on its own Delete key and the libraries delete their items on
+			// theirs, so Edit > Delete does not take the key.
+			m_oDrawingView.KeyDown += delegate (object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Delete) OnDocumentChanged(true); };
 
 			// Libraries
 			InitBrowser(m_oTilesBrowser, CLibraryItem.EItemType.eTile);
