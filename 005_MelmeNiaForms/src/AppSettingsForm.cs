@@ -512,10 +512,9 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryObjects(object sender, EventArgs e) {
             try {
-                string sPath = "explorer";
-                // The path is put in quotes so that folders with spaces reach explorer as a single
-                // argument. Failures are only logged.
-                Process oProcess = Process.Start(sPath, "\"" + tbFolder_LibraryObjects.Text + "\"");
+                // The shell opens the folder in the file manager (explorer on Windows, xdg-open
+                // under Mono). Failures are only logged.
+                Process oProcess = Process.Start(tbFolder_LibraryObjects.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -524,8 +523,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryObjects3D(object sender, EventArgs e) {
             try {
-                string sPath = "explorer";
-                Process oProcess = Process.Start(sPath, "\"" + tbFolder_LibraryObjects3D.Text + "\"");
+                Process oProcess = Process.Start(tbFolder_LibraryObjects3D.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -534,8 +532,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryTiles(object sender, EventArgs e) {
             try {
-                string sPath = "explorer";
-                Process oProcess = Process.Start(sPath, "\"" + tbFolder_LibraryTiles.Text + "\"");
+                Process oProcess = Process.Start(tbFolder_LibraryTiles.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -544,8 +541,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryJoints(object sender, EventArgs e) {
             try {
-                string sPath = "explorer";
-                Process oProcess = Process.Start(sPath, "\"" + tbFolder_LibraryJoints.Text + "\"");
+                Process oProcess = Process.Start(tbFolder_LibraryJoints.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -568,13 +564,13 @@ namespace MelmeNia.Forms {
                 return;
             }
 
-            string sBackupDirName = string.Format("{0}_{1}", "app_name", CoreUtils.GetBackupTime());
+            string sBackupDirName = string.Format("{0}_{1}", Defs.ProductDefs.def_sProductName, CoreUtils.GetBackupTime());
             m_sBackupFolder = System.IO.Path.Combine(dlgFolderBrowser.SelectedPath, sBackupDirName);
 
-            string sLibraryTilesFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_configuration_files"));
-            string sLibraryObjectsFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_jobs"));
-            string sLibraryObjects3DFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_library_objects"));
-            string sLibraryJointsFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_library_objects3d"));
+            string sLibraryTilesFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_jobs"));
+            string sLibraryObjectsFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_library_objects"));
+            string sLibraryObjects3DFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_library_objects3d"));
+            string sLibraryJointsFolder = System.IO.Path.Combine(m_sBackupFolder, ResourceManagerEx.GetString("directory_dir_name_configuration_files"));
 
             // There is one entry per library folder, copied in list order. The source paths are
             // read from the text boxes, so unsaved changes in this dialog are what gets backed up.
@@ -631,8 +627,7 @@ namespace MelmeNia.Forms {
         /// </summary>
         private void OnOpenFolder_ConfigurationFilesFolder(object sender, EventArgs e) {
             try {
-                string sPath = "explorer";
-                Process oProcess = Process.Start(sPath, "\"" + CoreUtils.GetApplicationDataFolder() + "\"");
+                Process oProcess = Process.Start(CoreUtils.GetApplicationDataFolder());
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -645,7 +640,7 @@ namespace MelmeNia.Forms {
         /// </summary>
         private void OnSpecialFunctions_Outlines(object sender, EventArgs e) {
             if (RegistrationManager.sp_bDemoMode) {
-                System.Windows.Forms.MessageBox.Show(ResourceManagerEx.GetString("msg_163"), ResourceManagerEx.GetString("err_001"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                System.Windows.Forms.MessageBox.Show(ResourceManagerEx.GetString("DemoMode_Message_Limitation"), ResourceManagerEx.GetString("err_001"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
 

@@ -162,9 +162,8 @@ namespace MelmeNia.Forms
 
             m_lbColors.Items.Clear();
 
-            // The best index is the row index, not the list position; rows skipped for a missing
-            // name or colour shift them apart. For example, if row 0 is skipped and row 2 matches,
-            // index 2 is stored but the match sits at list position 1.
+            // The best index is the list position of the match, which differs from the row index
+            // once rows are skipped for a missing name or colour.
             for ( i = 0; i < o.JointItem.Rows.Count; i++ )
             {
                 oColorRow = ( o.JointItem.Rows[i] as JointConfig.JointItemRow );
@@ -183,7 +182,7 @@ namespace MelmeNia.Forms
                 // When several rows match, the last one wins; with no match, the index stays 0 and
                 // the first listed colour is selected.
                 if ( colColor.ToArgb() == this.m_colMelmeNiaColor.ToArgb() )
-                    iBestSelectionIndex = i;
+                    iBestSelectionIndex = this.m_lbColors.Items.Count - 1;
             }
 
             // If list has colors, select best match

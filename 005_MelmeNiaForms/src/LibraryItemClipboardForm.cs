@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -11,8 +10,8 @@ using MelmeNia.Resources;
 namespace MelmeNia.Forms
 {
 	/// <summary>
-	/// Dialog that joins the Win32 clipboard viewer chain, previews each copied image and asks for
-	/// a file name before import.
+	/// Dialog that reads the clipboard whenever it is activated, previews each copied image and
+	/// asks for a file name before import.
 	/// </summary>
 	public class LibraryItemClipboardForm: BaseForm
 	{
@@ -25,17 +24,7 @@ namespace MelmeNia.Forms
 		private Label FileNameLabel;
 		private TextBox TextBoxFileName;
 		private Label PreviewLabel;
-        
-        [DllImport("User32.dll")]
-        static extern int SetClipboardViewer(int hWndNewViewer);
 
-        [DllImport("User32.dll", CharSet = CharSet.Auto)]
-        static extern bool ChangeClipboardChain(IntPtr hWnd, IntPtr hWndNext);
-
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
-
-        private IntPtr m_nViewerNextHandle = IntPtr.Zero;
         string m_sClipboardFileName = string.Empty;
 		
 		public LibraryItemClipboardForm()
@@ -44,9 +33,9 @@ namespace MelmeNia.Forms
 			
 			p_evOnEscapeHandler += new EventHandler(CancelButton_Click);
 
-            // The returned handle is the next viewer in the chain; messages must be forwarded to
-            // it.
-            m_nViewerNextHandle = (IntPtr)SetClipboardViewer((int)this.Handle);
+            // The clipboard is read each time the dialog comes to the front (as when it opens, or
+            // after the user has copied a picture in another program).
+            Activated += delegate { Refresh_Preview(); };
 		}
 		
 		/// <summary>
@@ -120,39 +109,6 @@ namespace MelmeNia.Forms
             return "ClipboardImport";
         }
 
-        protected override void WndProc(ref Message m)
-        {
-            const int WM_DRAWCLIPBOARD = 0x308;
-            const int WM_CHANGECBCHAIN = 0x030D;
-
-            switch (m.Msg)
-            {
-                case WM_DRAWCLIPBOARD:
-                    Refresh_Preview();
-                    // Each clipboard change is passed down the chain so later viewers also get
-                    // notified.
-                    SendMessage(m_nViewerNextHandle, m.Msg, m.WParam, m.LParam);
-                    break;
-
-                case WM_CHANGECBCHAIN:
-                    // If the removed window is our successor, relink to its successor; otherwise
-                    // pass the notice along the chain.
-                    if (m.WParam == m_nViewerNextHandle)
-                    {
-                        m_nViewerNextHandle = m.LParam;
-                    }
-                    else
-                    {
-                        SendMessage(m_nViewerNextHandle, m.Msg, m.WParam, m.LParam);
-                    }
-                    break;
-
-                default:
-                    base.WndProc(ref m);
-                    break;
-            }
-        }
-        
         private void Delete_Clipboard_File()
         {
 			try
@@ -173,15 +129,6 @@ namespace MelmeNia.Forms
 			}
         }
 
-        private void Unregister_Clipboard_Viewer()
-        {
-            // Takes this window out of the chain by linking its predecessor to our successor, then
-            // removes the temporary file.
-            ChangeClipboardChain(this.Handle, m_nViewerNextHandle);
-
-            Delete_Clipboard_File();
-        }
-
         private void Refresh_Settings()
         {
             bool bValidFileName = CoreUtils.IsValidFileName(GetFileName());
@@ -192,9 +139,9 @@ namespace MelmeNia.Forms
 
         protected override void Dispose(bool disposing)
         {
-            // Runs on both dispose paths, so the chain is repaired and the temporary file deleted
-            // even without explicit disposal.
-            Unregister_Clipboard_Viewer();
+            // Runs on both dispose paths, so the temporary file is deleted even without explicit
+            // disposal.
+            Delete_Clipboard_File();
            
             if (disposing)
             {

@@ -1091,6 +1091,7 @@ namespace MelmeNia.Forms
 			this.m_colColor.Name = "m_colColor";
 			this.m_colColor.p_bColorChanged = false;
 			this.m_colColor.p_colColor = System.Drawing.Color.White;
+			this.m_colColor.p_cbxColorPicker.p_evColorChanged += new MelmeNia.Controls.ColorPicker.DColorChanged(this.OnChange_Transparent);
 			// 
 			// m_hlTransparency
 			// 
