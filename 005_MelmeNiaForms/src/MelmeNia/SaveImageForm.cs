@@ -195,6 +195,9 @@ namespace MelmeNia
                           0 == string.Compare(sExt, ".jpeg", true))
                      oRenderedBitmap.Save(this.m_oSaveFileDialog.FileName, 
                                           System.Drawing.Imaging.ImageFormat.Jpeg);
+                  else
+                     oRenderedBitmap.Save(this.m_oSaveFileDialog.FileName,
+                                          System.Drawing.Imaging.ImageFormat.Png);
 
                   oRenderedBitmap.Dispose();
                }
