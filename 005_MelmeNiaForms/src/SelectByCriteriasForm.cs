@@ -474,7 +474,7 @@ namespace MelmeNia.Forms
 
 				//filesystem
 				strFolderPath		= sm_oAppSettings.p_sFolder_LibraryTiles;
-				strLibDefaultPath	= "/Tiles/";		// vzdy jako konstanta v ini souboru
+				strLibDefaultPath	= CAppSettings.def_sRelativeFolder_LibraryTiles;		// vzdy jako konstanta v ini souboru
 			}
 			else if(m_oRoomDocument.IsObjectsLayer(oLayer))
 			{
@@ -482,7 +482,7 @@ namespace MelmeNia.Forms
 
 				//filesystem
 				strFolderPath		= sm_oAppSettings.p_sFolder_LibraryObjects;
-				strLibDefaultPath	= "/Objects/";		// vzdy jako konstanta v ini souboru
+				strLibDefaultPath	= CAppSettings.def_sRelativeFolder_LibraryObjects;		// vzdy jako konstanta v ini souboru
 			}
 			else
 			{
@@ -508,7 +508,7 @@ namespace MelmeNia.Forms
 
 							//INFO ...GDI+ plus returns a generic error if the image file does not exist, so I need the exists check....
 							Image image			= File.Exists(sPathf) == true
-												? Image.FromFile(sPathf)
+												? Image.FromFile(sPathf.Replace('\\', Path.DirectorySeparatorChar))
 												: ResourceManagerEx.GetBitmap(ResourceManagerEx.RESNAME_UNKNOWNFILE);	// default image if not exist an item
 
 							// The flag passed on is the negation of p_bTransparentColorEnabled.
