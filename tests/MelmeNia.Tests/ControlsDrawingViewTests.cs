@@ -37,6 +37,9 @@ namespace MelmeNia.Tests
 			DrawingView oView = new DrawingView();
 			string sTilesFolder = CAppSettings.GetInstance().p_sFolder_LibraryTiles;
 			CAppSettings.GetInstance().p_sFolder_LibraryTiles = Path.GetDirectoryName(sTile);
+			// As after a library folder change in the options: images cached under the same
+			// relative path by earlier tests are dropped.
+			CImageManager.ClearBitmapsCache();
 			using (Form oForm = ControlsUi.Host(oView, 600, 500))
 			try
 			{
