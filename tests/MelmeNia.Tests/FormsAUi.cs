@@ -27,7 +27,7 @@ namespace MelmeNia.Tests
 				m_hFiles[sFile] = File.ReadAllBytes(sFile);
 		}
 
-		/// <summary>Writes the files back and empties the settings' caches, which held the test's values.</summary>
+		/// <summary>Writes the files back and empties the settings' caches, which held the test's values (used by the form and main-window tests).</summary>
 		public void Dispose()
 		{
 			foreach (string sFile in Directory.GetFiles(CoreUtils.GetApplicationDataFolder(), "*.xml"))

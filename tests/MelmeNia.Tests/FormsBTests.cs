@@ -20,18 +20,11 @@ namespace MelmeNia.Tests
 	/// </summary>
 	public class FormsBTests : IDisposable
 	{
-		private readonly Dictionary<string, byte[]> m_dictSettings = new Dictionary<string, byte[]>();
-
-		public FormsBTests()
-		{
-			foreach (string sFile in Directory.GetFiles(CoreUtils.GetApplicationDataFolder(), "*.xml"))
-				m_dictSettings[sFile] = File.ReadAllBytes(sFile);
-		}
+		private readonly FormsASettings m_oSettings = new FormsASettings();
 
 		public void Dispose()
 		{
-			foreach (KeyValuePair<string, byte[]> kv in m_dictSettings)
-				File.WriteAllBytes(kv.Key, kv.Value);
+			m_oSettings.Dispose();
 		}
 
 		private static T Get<T>(object i_oForm, string i_sField) { return ControlsUi.Field<T>(i_oForm, i_sField); }

@@ -37,11 +37,7 @@ namespace MelmeNia.Tests
 		/// </summary>
 		private static void WithMainForm(Action<MainForm> i_delTest)
 		{
-			CGUISettings oGUISettings = CGUISettings.GetInstance();
-			int nItems = CAppSettings.GetInstance().p_nMRUItems;
-			string[] arrMRU = Enumerable.Range(0, nItems).Select(i => oGUISettings.ReadString("MainForm", "MRUItem" + i, string.Empty)).ToArray();
-			string sGUIFile = Path.Combine(CoreUtils.GetApplicationDataFolder(), "MelmeNia_GUISettings.xml");
-			byte[] arrGUIFile = File.Exists(sGUIFile) ? File.ReadAllBytes(sGUIFile) : null;
+			FormsASettings oSettings = new FormsASettings();
 			MainForm oForm = MainForm.GetInstance();
 			try
 			{
@@ -54,10 +50,7 @@ namespace MelmeNia.Tests
 				Document(oForm).p_oDrawingDoc.p_bModified = false;
 				oForm.Close();
 				oForm.Dispose();
-				for (int i = 0; i < nItems; i++)
-					oGUISettings.WriteString("MainForm", "MRUItem" + i, arrMRU[i]);
-				if (arrGUIFile != null)
-					File.WriteAllBytes(sGUIFile, arrGUIFile);
+				oSettings.Dispose();
 			}
 		}
 
