@@ -646,7 +646,7 @@ namespace MelmeNia.Controls
 				{
 					// The file is copied into new bitmaps so the file stays unlocked. GDI+ holds a
 					// lock on a file for as long as a Bitmap built from it is alive.
-					using (Bitmap bmp = new Bitmap(i_sOutlineImage))
+					using (Bitmap bmp = new Bitmap(i_sOutlineImage.Replace('\\', System.IO.Path.DirectorySeparatorChar)))
 					{
 						m_bmpImage = new Bitmap(bmp);
 						m_bmpImageTransparent = new Bitmap(bmp);

@@ -1380,7 +1380,7 @@ namespace MelmeNia.Data
         {
             IDataObject iData = Clipboard.GetDataObject();
 
-            if( !iData.GetDataPresent( typeof( List<CDrawObjBase> ) ) )
+            if( iData == null || !iData.GetDataPresent( typeof( List<CDrawObjBase> ) ) )
                 return;
 
             List<CDrawObjBase> liDrawObjsToPaste = ( iData.GetData( typeof( List<CDrawObjBase> ) )

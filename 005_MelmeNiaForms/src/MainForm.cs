@@ -503,7 +503,7 @@ namespace MelmeNia.Forms
 
 		private DialogResult EditDrawingProperties(CDrawingSet i_oDrawing)
 		{
-			if (i_oDrawing == null)
+			if (i_oDrawing == null || i_oDrawing.p_oSelectedLayer == null || i_oDrawing.p_oSelectedLayer.p_liSelectedObjects.Count <= 0)
 				return DialogResult.Cancel;
 			DialogResult eResult = new DrawObjPropertiesForm(i_oDrawing).ShowDialog(this);
 			OnDocumentChanged(eResult == DialogResult.OK);

@@ -434,7 +434,7 @@ namespace MelmeNia.Logic
 
       public CTileSum(CLibraryItem i_oLibraryItem_Tile)
       {
-        m_sTileImagePath = i_oLibraryItem_Tile.p_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, m_oAppSettings.p_sFolder_LibraryTiles);
+        m_sTileImagePath = i_oLibraryItem_Tile.p_sItemPath.Replace(CAppSettings.def_sRelativeFolder_LibraryTiles, m_oAppSettings.p_sFolder_LibraryTiles).Replace('\\', Path.DirectorySeparatorChar);
         m_sTileName = Path.GetFileNameWithoutExtension(m_sTileImagePath);
         // Library sizes are divided by 10, so millimetres become centimetres, e.g. 300 gives 30.
         m_szTileSizeCM = new SizeF((float)i_oLibraryItem_Tile.p_szSize.Width / 10, (float)i_oLibraryItem_Tile.p_szSize.Height / 10);

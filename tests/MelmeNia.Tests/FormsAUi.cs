@@ -42,7 +42,7 @@ namespace MelmeNia.Tests
 
 	internal static class FormsAUi
 	{
-		/// <summary>A tile of the given colour stored in i_sLibrary's config.</summary>
+		/// <summary>A tile of the given colour stored in i_sLibrary's config, its path made as the library pane makes it (folder, '\\', file).</summary>
 		public static CLibraryItem Item(string i_sLibrary, string i_sName, Color i_col, float w, float h)
 		{
 			string sPath = Path.Combine(i_sLibrary, i_sName + ".png");
@@ -51,7 +51,7 @@ namespace MelmeNia.Tests
 				using (Graphics g = Graphics.FromImage(oBitmap)) g.Clear(i_col);
 				oBitmap.Save(sPath, ImageFormat.Png);
 			}
-			CLibraryItem oItem = new CLibraryItem(CLibraryItem.EItemType.eTile, true, i_sName + ".png", sPath) { p_szSize = new SizeF(w, h), p_sProducer = i_sName + "Maker" };
+			CLibraryItem oItem = new CLibraryItem(CLibraryItem.EItemType.eTile, true, i_sName + ".png", CoreUtils.EnsureTrailingBackslash(i_sLibrary) + i_sName + ".png") { p_szSize = new SizeF(w, h), p_sProducer = i_sName + "Maker" };
 			LibraryConfig oConfig = CLibraryItemLoader.GetLibraryConfig(i_sLibrary);
 			oItem.AddLibraryItemConfigRow(oConfig);
 			oConfig.WriteXml(CLibraryItemLoader.GetLibraryConfigFile(i_sLibrary));

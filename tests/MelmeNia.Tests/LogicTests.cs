@@ -23,12 +23,12 @@ namespace MelmeNia.Tests
 			Directory.CreateDirectory(m_sLibrary);
 		}
 
-		// A library item with its image in the test's library folder, stored in the folder's config
+		// A library item with its image in the test's library folder, stored in the folder's config;
+		// its path ends the folder with '\\', as the library folder setting does
 		private CLibraryItem Item(CLibraryItem.EItemType i_eType, string i_sName, float w, float h, bool i_bPerPacket, float i_fPacketArea, float i_fPrice)
 		{
-			string sPath = Path.Combine(m_sLibrary, i_sName + ".png");
-			using (Bitmap oBitmap = new Bitmap(8, 8)) oBitmap.Save(sPath, ImageFormat.Png);
-			CLibraryItem oItem = new CLibraryItem(i_eType, true, i_sName + ".png", sPath) { p_szSize = new SizeF(w, h), p_bPerPacket = i_bPerPacket,
+			using (Bitmap oBitmap = new Bitmap(8, 8)) oBitmap.Save(Path.Combine(m_sLibrary, i_sName + ".png"), ImageFormat.Png);
+			CLibraryItem oItem = new CLibraryItem(i_eType, true, i_sName + ".png", m_sLibrary + "\\" + i_sName + ".png") { p_szSize = new SizeF(w, h), p_bPerPacket = i_bPerPacket,
 				p_fPacketArea = i_fPacketArea, p_fPrice = i_fPrice, p_sProducer = "Maker", p_sCollection = "Line", p_bCheckTiles = i_eType == CLibraryItem.EItemType.eObject };
 			Store(oItem);
 			return oItem;
@@ -98,7 +98,8 @@ namespace MelmeNia.Tests
 
 			string sHtml = Report(w => new CReportTiles(oDoc, w).GetHtmlReport);
 
-			Assert.Equal("<tr><td align=\"center\"><img src=\"" + oWallTile.p_sItemPath + "\" width=\"64\" height=\"96\" /></td><td>Maker</td><td>Line</td><td>a_wall</td>"
+			Assert.True(File.Exists(Path.Combine(m_sLibrary, "a_wall.png")));
+			Assert.Equal("<tr><td align=\"center\"><img src=\"" + Path.Combine(m_sLibrary, "a_wall.png") + "\" width=\"64\" height=\"96\" /></td><td>Maker</td><td>Line</td><td>a_wall</td>"
 				+ "<td>30 × 30</td><td>&nbsp;</td><td> 5&nbsp;</td><td>0.45&nbsp;</td><td>4.48&nbsp;</td><td>10.00</td><td>0.90</td><td> 3<sup>2.01</sup>&nbsp;</td>"
 				+ "<td>13.43<sup>9.00</sup>&nbsp;€</td><td class=\"RowBegin\" rowspan=\"2\">22.43<sup>18.00</sup>&nbsp;€</td><td align=\"center\"></td></tr>", Row(sHtml, "a_wall"));
 			Assert.EndsWith("<td>40 × 25</td><td>3.00&nbsp;</td><td>&nbsp;</td><td>&nbsp;</td><td>&nbsp;</td><td> 3&nbsp;</td><td>0.30</td><td>&nbsp;</td><td>9.00</td>"

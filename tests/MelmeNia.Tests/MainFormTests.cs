@@ -87,10 +87,16 @@ namespace MelmeNia.Tests
 			{
 				Assert.StartsWith("Untitled - ", oForm.Text);
 				Assert.EndsWith("Demo mode", oForm.Text);
-
-				DropTile(oForm);
 				CRoomDocument oDoc = Document(oForm);
 				CDrawingLayer oTiles = TilesLayer(oForm);
+
+				// Paste with nothing copied and Properties with nothing selected do nothing
+				Clipboard.Clear();
+				Click(oForm, "Edit", "Paste");
+				Assert.False(ControlsUi.Answering(DialogResult.Cancel, () => Click(oForm, "Edit", "Properties...")));
+				Assert.Equal(0, oDoc.GetObjectsCount(oTiles));
+
+				DropTile(oForm);
 				Assert.Equal(1, oDoc.GetObjectsCount(oTiles));
 				Assert.StartsWith("Untitled* - ", oForm.Text);
 
