@@ -430,7 +430,7 @@ namespace MelmeNia.Controls
 						oDrawObjLibraryItem.p_nTransparencyLevel            = oLibraryItem.p_nTransparencyLevel;
 
 						// Only image cutouts keep a visible border.
-						if (oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject)
+						if (oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 						{
 							oDrawObjLibraryItem.p_bBorderVisible = true;
 						}

@@ -510,11 +510,21 @@ namespace MelmeNia.Forms {
             }
         }
 
+        /// <summary>
+        /// The shell opens a folder on Windows; elsewhere xdg-open does.
+        /// </summary>
+        private static void OpenFolder(string i_sFolder) {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Process.Start(i_sFolder);
+            else
+                Process.Start("xdg-open", "\"" + i_sFolder + "\"");
+        }
+
         private void OnOpenFolder_LibraryObjects(object sender, EventArgs e) {
             try {
                 // The shell opens the folder in the file manager (explorer on Windows, xdg-open
                 // under Mono). Failures are only logged.
-                Process oProcess = Process.Start(tbFolder_LibraryObjects.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryObjects.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -523,7 +533,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryObjects3D(object sender, EventArgs e) {
             try {
-                Process oProcess = Process.Start(tbFolder_LibraryObjects3D.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryObjects3D.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -532,7 +542,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryTiles(object sender, EventArgs e) {
             try {
-                Process oProcess = Process.Start(tbFolder_LibraryTiles.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryTiles.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -541,7 +551,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryJoints(object sender, EventArgs e) {
             try {
-                Process oProcess = Process.Start(tbFolder_LibraryJoints.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryJoints.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -627,7 +637,7 @@ namespace MelmeNia.Forms {
         /// </summary>
         private void OnOpenFolder_ConfigurationFilesFolder(object sender, EventArgs e) {
             try {
-                Process oProcess = Process.Start(CoreUtils.GetApplicationDataFolder());
+                OpenFolder(CoreUtils.GetApplicationDataFolder());
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());

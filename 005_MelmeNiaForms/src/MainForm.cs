@@ -151,9 +151,11 @@ namespace MelmeNia.Forms
 					Item("&Floor", delegate { RunOnDocument(d => d.SelectFloor(), false); }, Keys.Control | Keys.Home),
 					new ToolStripSeparator(),
 					Item("&Joint colour...", OnJointColor, Keys.None),
-					Item("&3D view...", delegate { new RoomView3DForm(m_oRoomDocument).ShowDialog(this); }, Keys.F5)),
+					Item("&3D view...", delegate { new RoomView3DForm(m_oRoomDocument).ShowDialog(this); }, Keys.F6)),
 				Menu("&Library",
 					Item("&Edit the selected item...", delegate { ActiveBrowser().EditProperties(); }, Keys.None),
+					Item("&Rename the selected item...", delegate { ActiveBrowser().RenameSelectedItem(); }, Keys.None),
+					Item("&Filter...", OnLibraryFilter, Keys.None),
 					Item("&Paste an image from the clipboard...", OnPasteLibraryImage, Keys.None),
 					Item("&3D objects...", delegate { new ObjectBrowserForm().ShowDialog(this); }, Keys.None)),
 				Menu("Re&ports",
@@ -233,11 +235,10 @@ namespace MelmeNia.Forms
 
 		private void InitLayerStrip(LayerToolStrip i_tsLayer, LayerToolStrip.ELayerType i_eLayerType, string i_sName)
 		{
-			ToolStripButton btnVisible = new ToolStripButton("Visible");
-			btnVisible.CheckOnClick = true;
-			btnVisible.Checked = true;
-			btnVisible.CheckedChanged += delegate { i_tsLayer.SetLayerVisibility(btnVisible.Checked); };
-			i_tsLayer.Items.Add(btnVisible);
+			// The strip selects its layer on clicks past its first 28 pixels: the visibility box fits in them.
+			CheckBox chkVisible = new CheckBox { Checked = true, AutoSize = true, BackColor = Color.Transparent };
+			chkVisible.CheckedChanged += delegate { i_tsLayer.SetLayerVisibility(chkVisible.Checked); };
+			i_tsLayer.Items.Add(new ToolStripControlHost(chkVisible) { ToolTipText = "Visible" });
 			i_tsLayer.Items.Add(new ToolStripLabel(i_sName + " layer"));
 			i_tsLayer.Dock = DockStyle.Top;
 			i_tsLayer.GripStyle = ToolStripGripStyle.Hidden;
@@ -524,10 +525,8 @@ namespace MelmeNia.Forms
 
 			using (Form frmTrim = new Form())
 			{
-				ComboBox cbSide = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(110, 12), Width = 140 };
+				ComboBox cbSide = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FormattingEnabled = true, Location = new Point(110, 12), Width = 140 };
 				NumericUpDown numSize = new NumericUpDown { Location = new Point(110, 42), Width = 140, DecimalPlaces = 1 };
-				Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(94, 80) };
-				Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(175, 80) };
 				cbSide.Items.AddRange(new object[] { MathUtils.ETrimmingSide.eTop, MathUtils.ETrimmingSide.eRight, MathUtils.ETrimmingSide.eBottom, MathUtils.ETrimmingSide.eLeft });
 				cbSide.Format += delegate (object s, ListControlConvertEventArgs e) { e.Value = e.Value.ToString().Substring(1); };
 				cbSide.SelectedIndexChanged += delegate
@@ -537,24 +536,33 @@ namespace MelmeNia.Forms
 					numSize.Maximum = (decimal)(bVertical ? szMax.Height : szMax.Width);
 				};
 				cbSide.SelectedIndex = 0;
-				frmTrim.Controls.AddRange(new Control[]
-				{
+				if (ShowSmallDialog(frmTrim, "Trim", 80,
 					new Label { Text = "Side", Location = new Point(12, 15), AutoSize = true }, cbSide,
-					new Label { Text = "Size (mm)", Location = new Point(12, 45), AutoSize = true }, numSize,
-					btnOK, btnCancel,
-				});
-				frmTrim.Text = "Trim";
-				frmTrim.FormBorderStyle = FormBorderStyle.FixedDialog;
-				frmTrim.StartPosition = FormStartPosition.CenterParent;
-				frmTrim.ClientSize = new Size(262, 115);
-				frmTrim.AcceptButton = btnOK;
-				frmTrim.CancelButton = btnCancel;
-				if (frmTrim.ShowDialog(this) != DialogResult.OK || numSize.Value <= 0)
+					new Label { Text = "Size (mm)", Location = new Point(12, 45), AutoSize = true }, numSize) != DialogResult.OK || numSize.Value <= 0)
 					return;
 				MathUtils.ETrimmingSide eTrimSide = (MathUtils.ETrimmingSide)cbSide.SelectedItem;
 				float fSize = (float)numSize.Value;
 				RunOnDocument(d => d.TrimObjects(eTrimSide, fSize, true), true);
 			}
+		}
+
+		/// <summary>
+		/// Shows i_frmDialog as a small fixed dialog of the given controls with OK and Cancel at
+		/// i_nButtonsTop.
+		/// </summary>
+		private DialogResult ShowSmallDialog(Form i_frmDialog, string i_sTitle, int i_nButtonsTop, params Control[] i_arrControls)
+		{
+			Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(94, i_nButtonsTop) };
+			Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(175, i_nButtonsTop) };
+			i_frmDialog.Controls.AddRange(i_arrControls);
+			i_frmDialog.Controls.AddRange(new Control[] { btnOK, btnCancel });
+			i_frmDialog.Text = i_sTitle;
+			i_frmDialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+			i_frmDialog.StartPosition = FormStartPosition.CenterParent;
+			i_frmDialog.ClientSize = new Size(262, i_nButtonsTop + 35);
+			i_frmDialog.AcceptButton = btnOK;
+			i_frmDialog.CancelButton = btnCancel;
+			return i_frmDialog.ShowDialog(this);
 		}
 		#endregion
 
@@ -668,6 +676,8 @@ namespace MelmeNia.Forms
 
 		private DialogResult EditLibraryItem(CLibraryItem i_oLibraryItem)
 		{
+			if (!i_oLibraryItem.p_bIsFile)
+				return DialogResult.Cancel;
 			LibraryBrowser oBrowser = i_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eObject ? m_oObjectsBrowser : m_oTilesBrowser;
 			return new LibraryItemForm(i_oLibraryItem, oBrowser.p_sLibraryFolder_Base).ShowDialog(this);
 		}
@@ -679,6 +689,25 @@ namespace MelmeNia.Forms
 			if (eResult == DialogResult.OK)
 				io_sNewItemName = frmNewItem.p_sValue;
 			return eResult;
+		}
+
+		/// <summary>
+		/// Shows the active library's wall or floor items only, of a width and height in mm (0 for any).
+		/// </summary>
+		private void OnLibraryFilter(object sender, EventArgs e)
+		{
+			LibraryBrowser oBrowser = ActiveBrowser();
+			using (Form frmFilter = new Form())
+			{
+				CheckBox chkWall = new CheckBox { Text = "Walls", Checked = oBrowser.p_bFilterItems_ShowWall, Location = new Point(12, 12), AutoSize = true };
+				CheckBox chkFloor = new CheckBox { Text = "Floors", Checked = oBrowser.p_bFilterItems_ShowFloor, Location = new Point(110, 12), AutoSize = true };
+				NumericUpDown numWidth = new NumericUpDown { Location = new Point(110, 42), Width = 140, Maximum = 100000, Value = (decimal)oBrowser.p_fFilterItems_Width };
+				NumericUpDown numHeight = new NumericUpDown { Location = new Point(110, 72), Width = 140, Maximum = 100000, Value = (decimal)oBrowser.p_fFilterItems_Height };
+				if (ShowSmallDialog(frmFilter, "Filter", 110, chkWall, chkFloor,
+					new Label { Text = "Width (mm)", Location = new Point(12, 45), AutoSize = true }, numWidth,
+					new Label { Text = "Height (mm)", Location = new Point(12, 75), AutoSize = true }, numHeight) == DialogResult.OK)
+					oBrowser.SetFilter(chkWall.Checked, chkFloor.Checked, (float)numWidth.Value, (float)numHeight.Value);
+			}
 		}
 
 		private void OnPasteLibraryImage(object sender, EventArgs e)

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -23,7 +24,7 @@ namespace MelmeNia.Tests
 		}
 
 		[Fact]
-		public void AppSettings_BacksUpEachLibraryIntoItsOwnFolder_AndOKStoresTheSettings()
+		public void AppSettings_OpensALibraryFolder_BacksUpEachLibraryIntoItsOwnFolder_AndOKStoresTheSettings()
 		{
 			using (new FormsASettings())
 			{
@@ -38,8 +39,20 @@ namespace MelmeNia.Tests
 				for (int i = 0; i < 4; i++)
 					FormsAUi.Field<TextBox>(frm, arrBoxes[i]).Text = arrLibraries[i];
 
-				// The user picks the backup folder, then waits for the copy and its closing message.
 				FormsAUi.Field<TabControl>(frm, "tcMenu").SelectedTab = (TabPage)FormsAUi.Field<Button>(frm, "bBackupFiles").Parent;
+
+				// Open hands the folder to xdg-open: one on the PATH records its argument.
+				string sBin = ControlsUi.NewFolder("melmenia-bin-"), sRecord = Path.Combine(sBin, "args");
+				File.WriteAllText(Path.Combine(sBin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + sRecord + ".tmp && mv " + sRecord + ".tmp " + sRecord + "\n");
+				System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(sBin, "xdg-open")).WaitForExit();
+				string sPath = Environment.GetEnvironmentVariable("PATH");
+				Environment.SetEnvironmentVariable("PATH", sBin + ":" + sPath);
+				try { FormsAUi.Click(frm, "bOpen_LibraryTiles"); }
+				finally { Environment.SetEnvironmentVariable("PATH", sPath); }
+				for (int i = 0; i < 200 && !File.Exists(sRecord); i++) System.Threading.Thread.Sleep(50);
+				Assert.Equal(arrLibraries[0], File.ReadAllText(sRecord).Trim());
+
+				// The user picks the backup folder, then waits for the copy and its closing message.
 				FormsAUi.With<Form>(f => { FormsAUi.Field<FolderBrowserDialog>(frm, "dlgFolderBrowser").SelectedPath = sTarget; f.DialogResult = DialogResult.OK; },
 					() => FormsAUi.Click(frm, "bBackupFiles"));
 				ControlsUi.Answering(DialogResult.OK, () =>

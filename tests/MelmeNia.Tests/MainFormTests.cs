@@ -87,6 +87,9 @@ namespace MelmeNia.Tests
 			{
 				Assert.StartsWith("Untitled - ", oForm.Text);
 				Assert.EndsWith("Demo mode", oForm.Text);
+				// A layer strip selects its layer on clicks past its first 28 pixels: the visibility box fits in them
+				foreach (string sStrip in new[] { "m_tsTilesLayer", "m_tsObjectsLayer" })
+					Assert.InRange(ControlsUi.Field<LayerToolStrip>(oForm, sStrip).Items[0].Bounds.Right, 1, 28);
 				CRoomDocument oDoc = Document(oForm);
 				CDrawingLayer oTiles = TilesLayer(oForm);
 
@@ -108,6 +111,58 @@ namespace MelmeNia.Tests
 				Click(oForm, "Edit", "Redo");
 				Assert.Equal(0, oDoc.GetObjectsCount(oTiles));
 			});
+		}
+
+		[Fact]
+		public void MainForm_TileDroppedOnAPlaneWithAJointColour_DrawsItsJointBandInThatColour()
+		{
+			WithMainForm(oForm =>
+			{
+				CRoomDocument oDoc = Document(oForm);
+				CRoomSettings oSettings = oDoc.p_oRoomSettings.CloneRoomSettings();
+				oSettings.p_colWallJointColor = Color.Lime;
+				oDoc.ApplyRoomSettings(oSettings);
+				DropTile(oForm);
+
+				// The tile drawn at 1 px a mm: its joint band lies between its face and its outline
+				CDrawObjLibraryItem oTile = TilesLayer(oForm).p_liObjects.OfType<CDrawObjLibraryItem>().Single();
+				RectangleF rcTile = oTile.p_rcBoundingBoxExact;
+				using (Bitmap oBitmap = new Bitmap((int)rcTile.Width + 20, (int)rcTile.Height + 20))
+				{
+					using (Graphics g = Graphics.FromImage(oBitmap))
+					{
+						g.Clear(Color.White);
+						g.TranslateTransform(10 - rcTile.X, 10 - rcTile.Y);
+						oTile.Draw(g, EDrawMode.eImage);
+					}
+					Assert.Contains(Enumerable.Range(0, 20), x => oBitmap.GetPixel(x, oBitmap.Height / 2).ToArgb() == Color.Lime.ToArgb());
+				}
+			});
+		}
+
+		[Fact]
+		public void MainForm_LibraryMenuEditsTilesOnly_RenamesTheSelectedTile_KeepingItsProperties()
+		{
+			string sLibrary = ControlsUi.NewFolder("melmenia-main-lib-");
+			FormsAUi.Item(sLibrary, "red", Color.Red, 300, 200);
+			Directory.CreateDirectory(Path.Combine(sLibrary, "sub"));
+			WithMainForm(oForm =>
+			{
+				CAppSettings.GetInstance().p_sFolder_LibraryTiles = sLibrary;
+				ControlsUi.Invoke(oForm, "ApplySettings");
+				ListView livList = FormsAUi.Field<ListView>(ControlsUi.Field<LibraryBrowser>(oForm, "m_oTilesBrowser"), "livList");
+				// Edit acts on tiles only, not on a folder
+				livList.Items.Cast<ListViewItem>().Single(li => li.Text == "sub").Selected = true;
+				Assert.False(ControlsUi.Answering(DialogResult.Cancel, () => Click(oForm, "Library", "Edit the selected item...")));
+				livList.Items.Cast<ListViewItem>().Single(li => li.Text == "red").Selected = true;
+
+				FormsAUi.With<NewItemForm>(f => { FormsAUi.Field<TextBox>(f, "m_oTextBox").Text = "brick"; FormsAUi.Click(f, "m_oOkButton"); },
+					() => Click(oForm, "Library", "Rename the selected item..."));
+			});
+			Assert.True(File.Exists(Path.Combine(sLibrary, "brick.png")));
+			LibraryConfig.LibraryItemRow oRow = CLibraryItemLoader.GetLibraryConfig(sLibrary).LibraryItem.Rows.Cast<LibraryConfig.LibraryItemRow>().Single();
+			Assert.Equal("brick.png", oRow.FileName);
+			Assert.Equal("redMaker", oRow.Producer);
 		}
 
 		[Fact]
