@@ -279,10 +279,11 @@ namespace MelmeNia.Components
                     sPath = sPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
-                        Image oImage = Image.FromFile(sPath);
-                        bContainsAlpha = CoreUtils.CheckImageAlphaFlag(oImage);
+                        using (Image oImage = Image.FromFile(sPath)) {
+                            bContainsAlpha = CoreUtils.CheckImageAlphaFlag(oImage);
 
-                        oBitmap = new Bitmap(oImage);
+                            oBitmap = new Bitmap(oImage);
+                        }
                     }
                 }
                 catch(Exception ex) {
@@ -312,10 +313,11 @@ namespace MelmeNia.Components
                     sPath = sPath.Replace(CAppSettings.def_sRelativeFolder_LibraryObjects, ms_oAppSettings.p_sFolder_LibraryObjects).Replace('\\', Path.DirectorySeparatorChar);
 
                     if(File.Exists(sPath) == true) {
-                        Image oImage = Image.FromFile(sPath);
-                        bContainsAlpha = CoreUtils.CheckImageAlphaFlag(oImage);
+                        using (Image oImage = Image.FromFile(sPath)) {
+                            bContainsAlpha = CoreUtils.CheckImageAlphaFlag(oImage);
 
-                        oBitmap = new Bitmap(oImage);
+                            oBitmap = new Bitmap(oImage);
+                        }
                     }
                 }
                 catch (Exception ex)
