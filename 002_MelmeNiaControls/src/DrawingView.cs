@@ -457,7 +457,12 @@ namespace MelmeNia.Controls
 				return;
 			}
 
-			// This assumes a selected drawing and layer exist whenever a document is set.
+			// A selected drawing and layer are needed to edit properties.
+			if (m_oDrawingDoc.p_oSelectedDrawing == null || m_oDrawingDoc.p_oSelectedDrawing.p_oSelectedLayer == null)
+			{
+				return;
+			}
+
 			if (m_oDrawingDoc.p_oSelectedDrawing.p_oSelectedLayer.p_liSelectedObjects.Count <= 0)
 			{
 				return;
