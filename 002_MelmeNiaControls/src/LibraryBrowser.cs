@@ -799,6 +799,8 @@ public class LibraryBrowser : UserControl
 		}
 		
 
+		m_sLibraryFolder = CoreUtils.EnsureTrailingBackslash ( i_sLibraryFolder );
+
 		Cursor.Current = Cursors.WaitCursor;
 		livList.BeginUpdate ( );
 
@@ -1262,6 +1264,9 @@ public class LibraryBrowser : UserControl
 	private void SetFilter_Internal ( bool i_bShowWall, bool i_bShowFloor, float i_fWidth, float i_fHeight )
 	{
 		bool bChanged = false;
+
+		i_fWidth = (float)Math.Round ( i_fWidth, 0 );
+		i_fHeight = (float)Math.Round ( i_fHeight, 0 );
 
 		if ( m_bFilterItems_ShowWall != i_bShowWall )
 		{
