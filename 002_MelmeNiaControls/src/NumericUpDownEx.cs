@@ -55,10 +55,10 @@ namespace MelmeNia.Controls
 
         protected override void OnLeave(EventArgs e)
         {
-            // Both '.' and ',' become the UI culture's currency decimal separator before base
+            // Both '.' and ',' become the current culture's number decimal separator before base
             // leave handling, so "1.5" and "1,5" read alike.
-            m_oTextBox.Text = m_oTextBox.Text.Replace(".", Thread.CurrentThread.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator);
-            m_oTextBox.Text = m_oTextBox.Text.Replace(",", Thread.CurrentThread.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator);
+            m_oTextBox.Text = m_oTextBox.Text.Replace(".", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            m_oTextBox.Text = m_oTextBox.Text.Replace(",", Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator);
             base.OnLeave(e);
             try
             {
