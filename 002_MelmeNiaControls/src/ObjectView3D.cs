@@ -277,7 +277,7 @@ namespace MelmeNia.Controls
                         foreach (CFace oFace in oObject3D.p_liFaces)
                         {
                             // S'il s'agit d'une face transparente, et que l'on est dans la phase d'affichage des objets non transparents, on la reporte
-                            if (eRenderingPhase == ERenderingPhase.NOT_TRANSPARENT && oFace.m_oMaterial.m_fTransparency < 1.0f)
+                            if (eRenderingPhase == ERenderingPhase.NOT_TRANSPARENT && oFace.m_oMaterial != null && oFace.m_oMaterial.m_fTransparency < 1.0f)
                             {
                                 // Marks that the transparent pass is needed. A face is skipped
                                 // here and picked up in the second phase.
@@ -285,7 +285,7 @@ namespace MelmeNia.Controls
                                 continue;
                             }
                             // Sinon, s'il s'agit d'une face non transparente, et que l'on est dans la phase d'affichage des objets transparents
-                            else if (eRenderingPhase == ERenderingPhase.TRANSPARENT && oFace.m_oMaterial.m_fTransparency == 1.0f)
+                            else if (eRenderingPhase == ERenderingPhase.TRANSPARENT && (oFace.m_oMaterial == null || oFace.m_oMaterial.m_fTransparency == 1.0f))
                             {
                                 // Only a transparency of exactly 1 counts as opaque, so every face
                                 // skipped in the first phase is drawn in the second.
