@@ -665,10 +665,11 @@ namespace MelmeNia.Controls
 			m_nTransparencyLevel = i_nTransparencyLevel;
 
 			//! The user wants to use the transparent color - redraw the transparent image
+			bool bWasTransparentColorEnabled = m_bTransparentColorEnabled;
 			m_bTransparentColorEnabled = i_bTransparentColorEnabled;
 			if (m_bTransparentColorEnabled)
 			{
-				if (bImagePathChanged || m_colTransparentColor != i_colTransparentColor)
+				if (bImagePathChanged || !bWasTransparentColorEnabled || m_colTransparentColor != i_colTransparentColor)
 				{
 					m_colTransparentColor = i_colTransparentColor;
 					if (m_bmpImageTransparent != null)
@@ -676,13 +677,18 @@ namespace MelmeNia.Controls
 						m_bmpImageTransparent.Dispose();
 						m_bmpImageTransparent = null;
 					}
-					// The transparent bitmap is rebuilt only when the image or the color changes.
-					// Toggling the flag with the same color keeps the existing transparent copy.
-					m_bmpImageTransparent = m_bmpImage.Clone(new Rectangle(0, 0, m_bmpImage.Width, m_bmpImage.Height),
-						m_bmpImage.PixelFormat);
-					m_bmpImageTransparent.MakeTransparent(m_colTransparentColor);
+					// The transparent bitmap is rebuilt when the image or the color changes, or
+					// when the flag becomes enabled.
+					if (m_bmpImage != null)
+					{
+						m_bmpImageTransparent = m_bmpImage.Clone(new Rectangle(0, 0, m_bmpImage.Width, m_bmpImage.Height),
+							m_bmpImage.PixelFormat);
+						m_bmpImageTransparent.MakeTransparent(m_colTransparentColor);
+					}
 				}
 			}
+			else
+				m_colTransparentColor = i_colTransparentColor;
 			AdjustWindow();
 			Invalidate();
 		}
