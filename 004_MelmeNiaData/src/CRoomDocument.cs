@@ -323,9 +323,9 @@ using MelmeNia.Resources;
 				}
 				else
 				{
-					// This path assumes a drawing is currently selected, since the undo step is
-					// made for the selected drawing's selected layer.
-					CUndoStep oUndoStep = m_oDrawingDoc.p_oUndoManager.CreateUndoStep(m_oDrawingDoc.p_oSelectedDrawing.p_oSelectedLayer);
+					// The undo step is made for the selected drawing's selected layer; with no
+					// drawing selected, the settings are applied without an undo step.
+					CUndoStep oUndoStep = (m_oDrawingDoc.p_oSelectedDrawing == null) ? null : m_oDrawingDoc.p_oUndoManager.CreateUndoStep(m_oDrawingDoc.p_oSelectedDrawing.p_oSelectedLayer);
 
 					CDrawingSet oFloor = GetFloor();
 					if (oFloor != null)
@@ -352,7 +352,7 @@ using MelmeNia.Resources;
 
 					// Only steps that recorded a frame colour change are pushed, so a settings
 					// apply that changed nothing leaves no empty undo entry.
-					if (oUndoStep.p_bUndoStepNotEmpty)
+					if (oUndoStep != null && oUndoStep.p_bUndoStepNotEmpty)
 					{
 						m_oDrawingDoc.p_oUndoManager.PushUndoStep(oUndoStep);
 					}
