@@ -924,7 +924,7 @@ namespace MelmeNia.Forms
             // button_Help
             //
             resources.ApplyResources(button_Help, "button_Help");
-            button_Help.DialogResult = DialogResult.Cancel;
+            button_Help.DialogResult = DialogResult.None;
             button_Help.Name = "button_Help";
             button_Help.Click += new EventHandler((s, e) => ShowHelp());
             //
