@@ -493,6 +493,16 @@ public class CObject3D
 
 		clone.BuildObject();
 
+		// Building centres the copy, so its points take the original positions back.
+		for (int i = 0; i < clone.itGeometricVertices.Count; i++)
+		{
+			clone.itGeometricVertices[i].m_fX = this.itGeometricVertices[i].m_fX;
+			clone.itGeometricVertices[i].m_fY = this.itGeometricVertices[i].m_fY;
+			clone.itGeometricVertices[i].m_fZ = this.itGeometricVertices[i].m_fZ;
+		}
+
+		clone.updateMinMax();
+
 		return clone;
 	}
 
