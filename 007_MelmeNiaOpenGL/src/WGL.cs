@@ -166,6 +166,7 @@ namespace MelmeNia.OpenGL
 
     //--------------------------------------------------------------------
     public delegate         string DwglGetExtensionsStringARB(uint i_hDC);
+    private delegate        IntPtr DwglGetExtensionsStringARBPtr(uint i_hDC);
 
 		/// <summary>
 		/// Returns an empty string when there is no current context, the driver lacks the
@@ -181,13 +182,16 @@ namespace MelmeNia.OpenGL
         if (wglGetExtentionsFuncAdr        == IntPtr.Zero)
           return string.Empty;
 
-        DwglGetExtensionsStringARB  wglGetExtensionsString  = Marshal.GetDelegateForFunctionPointer(
-          wglGetExtentionsFuncAdr, typeof(DwglGetExtensionsStringARB)) as DwglGetExtensionsStringARB;
+        DwglGetExtensionsStringARBPtr  wglGetExtensionsString  = Marshal.GetDelegateForFunctionPointer(
+          wglGetExtentionsFuncAdr, typeof(DwglGetExtensionsStringARBPtr)) as DwglGetExtensionsStringARBPtr;
 
         if (wglGetExtensionsString == null)
           return string.Empty;
 
-        string  sExtList                    = wglGetExtensionsString(i_hDC);
+        IntPtr  pExtList                    = wglGetExtensionsString(i_hDC);
+        if (pExtList                       == IntPtr.Zero)
+          return string.Empty;
+        string  sExtList                    = Marshal.PtrToStringAnsi(pExtList);
         return sExtList;
       } 
       catch (Exception e)
