@@ -119,7 +119,10 @@ namespace MelmeNia.Resources {
 		private static Bitmap LoadBitmapImage(string i_sFileName) {
 			Stream pStream = GetManifestResourceStream(s_sImageFolderName, i_sFileName);
 			if (pStream != null) {
-				Bitmap pBitmap = new Bitmap(pStream);
+				Bitmap pBitmap;
+				using (Bitmap pSource = new Bitmap(pStream)) {
+					pBitmap = new Bitmap(pSource);
+				}
 				pStream.Close();
 				return pBitmap;
 			}
