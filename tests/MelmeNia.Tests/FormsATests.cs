@@ -130,12 +130,16 @@ namespace MelmeNia.Tests
 		public void LibraryItem_TakesCopiedSettingsOutlineAndColour_OnOK()
 		{
 			CLibraryItem oItem = FormsAUi.Item(m_sLibrary, "red", Color.Red, 300, 200);
+			oItem.p_colTransparentColor = Color.Red;
 			FormsAUi.Item(m_sLibrary, "blue", Color.Blue, 600, 250);
 
 			using (new FormsASettings())
 			using (LibraryItemForm frm = new LibraryItemForm(oItem, m_sLibrary))
 			{
 				frm.Show();
+				// Ticking the box makes the item's kept colour transparent in the preview at once.
+				FormsAUi.Field<CheckBox>(frm, "m_chTransparency").Checked = true;
+				Assert.Equal(0, ControlsUi.Field<Bitmap>(FormsAUi.Field<OutlineView>(frm, "m_oOutline"), "m_bmpImageTransparent").GetPixel(0, 0).A);
 				// Copy from: the browser offers the library; the user chooses the blue tile.
 				FormsAUi.With<LibraryItemBrowserForm>(b =>
 				{
