@@ -169,6 +169,9 @@ namespace MelmeNia.Tests
 						Assert.True(colCentre.R > 100 && colCentre.G < 40, colCentre.ToString());
 						Assert.NotEqual(colCentre, bmpFrame.GetPixel(2, 2));
 					}
+					// Help opens its page and leaves the browser open
+					Assert.True(ControlsUi.Answering(DialogResult.Cancel, () => Get<Button>(oForm, "button_Help").PerformClick()));
+					Assert.Equal(DialogResult.None, oForm.DialogResult);
 					Get<Button>(oForm, "button_Accept").PerformClick();
 					Assert.Equal(DialogResult.OK, oForm.DialogResult);
 					// The library folder keeps its trailing backslash (file APIs map it under Mono)
