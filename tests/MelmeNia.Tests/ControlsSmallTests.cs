@@ -36,7 +36,9 @@ namespace MelmeNia.Tests
 		public void NumericUpDownEx_ReadsDotAndComma_EmptyTextMeansMixed()
 		{
 			CultureInfo oCulture = Thread.CurrentThread.CurrentCulture, oUICulture = Thread.CurrentThread.CurrentUICulture;
-			Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+			// An English interface on German number formats
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
 			try
 			{
 				NumericUpDownEx oNumber = new NumericUpDownEx();
