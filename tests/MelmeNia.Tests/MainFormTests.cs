@@ -37,7 +37,7 @@ namespace MelmeNia.Tests
 		/// </summary>
 		private static void WithMainForm(Action<MainForm> i_delTest)
 		{
-			FormsASettings oSettings = new FormsASettings();
+			SavedSettingsFiles oSettings = new SavedSettingsFiles();
 			MainForm oForm = MainForm.GetInstance();
 			try
 			{
@@ -144,19 +144,19 @@ namespace MelmeNia.Tests
 		public void MainForm_LibraryMenuEditsTilesOnly_RenamesTheSelectedTile_KeepingItsProperties()
 		{
 			string sLibrary = ControlsUi.NewFolder("melmenia-main-lib-");
-			FormsAUi.Item(sLibrary, "red", Color.Red, 300, 200);
+			FormsUi.Item(sLibrary, "red", Color.Red, 300, 200);
 			Directory.CreateDirectory(Path.Combine(sLibrary, "sub"));
 			WithMainForm(oForm =>
 			{
 				CAppSettings.GetInstance().p_sFolder_LibraryTiles = sLibrary;
 				ControlsUi.Invoke(oForm, "ApplySettings");
-				ListView livList = FormsAUi.Field<ListView>(ControlsUi.Field<LibraryBrowser>(oForm, "m_oTilesBrowser"), "livList");
+				ListView livList = FormsUi.Field<ListView>(ControlsUi.Field<LibraryBrowser>(oForm, "m_oTilesBrowser"), "livList");
 				// Edit acts on tiles only, not on a folder
 				livList.Items.Cast<ListViewItem>().Single(li => li.Text == "sub").Selected = true;
 				Assert.False(ControlsUi.Answering(DialogResult.Cancel, () => Click(oForm, "Library", "Edit the selected item...")));
 				livList.Items.Cast<ListViewItem>().Single(li => li.Text == "red").Selected = true;
 
-				FormsAUi.With<NewItemForm>(f => { FormsAUi.Field<TextBox>(f, "m_oTextBox").Text = "brick"; FormsAUi.Click(f, "m_oOkButton"); },
+				FormsUi.With<NewItemForm>(f => { FormsUi.Field<TextBox>(f, "m_oTextBox").Text = "brick"; FormsUi.Click(f, "m_oOkButton"); },
 					() => Click(oForm, "Library", "Rename the selected item..."));
 			});
 			Assert.True(File.Exists(Path.Combine(sLibrary, "brick.png")));

@@ -18,9 +18,9 @@ namespace MelmeNia.Tests
 	/// The room, 3D, image and selection dialogs doing their jobs under Xvfb, each through its own
 	/// controls; the settings files they write are put back afterwards.
 	/// </summary>
-	public class FormsBTests : IDisposable
+	public class RoomAndBrowserFormsTests : IDisposable
 	{
-		private readonly FormsASettings m_oSettings = new FormsASettings();
+		private readonly SavedSettingsFiles m_oSettings = new SavedSettingsFiles();
 
 		public void Dispose()
 		{

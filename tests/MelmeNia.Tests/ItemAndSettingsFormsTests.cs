@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MelmeNia.Tests
 {
-	public class FormsATests
+	public class ItemAndSettingsFormsTests
 	{
 		private readonly string m_sLibrary = ControlsUi.NewFolder("melmenia-formsa-");
 
@@ -26,7 +26,7 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void AppSettings_OpensALibraryFolder_BacksUpEachLibraryIntoItsOwnFolder_AndOKStoresTheSettings()
 		{
-			using (new FormsASettings())
+			using (new SavedSettingsFiles())
 			{
 				string[] arrLibraries = new[] { "tiles", "objects", "objects3d", "joints" }.Select(s => ControlsUi.NewFolder("melmenia-" + s + "-")).ToArray();
 				for (int i = 0; i < 4; i++)
@@ -37,9 +37,9 @@ namespace MelmeNia.Tests
 				frm.Show();
 				string[] arrBoxes = { "tbFolder_LibraryTiles", "tbFolder_LibraryObjects", "tbFolder_LibraryObjects3D", "tbFolder_LibraryJoints" };
 				for (int i = 0; i < 4; i++)
-					FormsAUi.Field<TextBox>(frm, arrBoxes[i]).Text = arrLibraries[i];
+					FormsUi.Field<TextBox>(frm, arrBoxes[i]).Text = arrLibraries[i];
 
-				FormsAUi.Field<TabControl>(frm, "tcMenu").SelectedTab = (TabPage)FormsAUi.Field<Button>(frm, "bBackupFiles").Parent;
+				FormsUi.Field<TabControl>(frm, "tcMenu").SelectedTab = (TabPage)FormsUi.Field<Button>(frm, "bBackupFiles").Parent;
 
 				// Open hands the folder to xdg-open: one on the PATH records its argument.
 				string sBin = ControlsUi.NewFolder("melmenia-bin-"), sRecord = Path.Combine(sBin, "args");
@@ -47,17 +47,17 @@ namespace MelmeNia.Tests
 				System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(sBin, "xdg-open")).WaitForExit();
 				string sPath = Environment.GetEnvironmentVariable("PATH");
 				Environment.SetEnvironmentVariable("PATH", sBin + ":" + sPath);
-				try { FormsAUi.Click(frm, "bOpen_LibraryTiles"); }
+				try { FormsUi.Click(frm, "bOpen_LibraryTiles"); }
 				finally { Environment.SetEnvironmentVariable("PATH", sPath); }
 				for (int i = 0; i < 200 && !File.Exists(sRecord); i++) System.Threading.Thread.Sleep(50);
 				Assert.Equal(arrLibraries[0], File.ReadAllText(sRecord).Trim());
 
 				// The user picks the backup folder, then waits for the copy and its closing message.
-				FormsAUi.With<Form>(f => { FormsAUi.Field<FolderBrowserDialog>(frm, "dlgFolderBrowser").SelectedPath = sTarget; f.DialogResult = DialogResult.OK; },
-					() => FormsAUi.Click(frm, "bBackupFiles"));
+				FormsUi.With<Form>(f => { FormsUi.Field<FolderBrowserDialog>(frm, "dlgFolderBrowser").SelectedPath = sTarget; f.DialogResult = DialogResult.OK; },
+					() => FormsUi.Click(frm, "bBackupFiles"));
 				ControlsUi.Answering(DialogResult.OK, () =>
 				{
-					while (oSink.nEnds == 0 || !FormsAUi.Field<Button>(frm, "bOK").Enabled)
+					while (oSink.nEnds == 0 || !FormsUi.Field<Button>(frm, "bOK").Enabled)
 						Application.DoEvents();
 				});
 				string sBackup = Directory.GetDirectories(sTarget).Single();
@@ -68,10 +68,10 @@ namespace MelmeNia.Tests
 				Assert.Equal(4, arrCopies.Select(Path.GetDirectoryName).Distinct().Count());
 				Assert.Equal(new[] { 4, 4 }, new[] { oSink.nBegin, oSink.nSteps });
 
-				CheckBox cbUpdates = FormsAUi.Field<CheckBox>(frm, "cbCheckForUpdates");
+				CheckBox cbUpdates = FormsUi.Field<CheckBox>(frm, "cbCheckForUpdates");
 				bool bUpdates = !cbUpdates.Checked;
 				cbUpdates.Checked = bUpdates;
-				FormsAUi.Click(frm, "bOK");
+				FormsUi.Click(frm, "bOK");
 				Assert.Equal(DialogResult.OK, frm.DialogResult);
 				CAppSettings oReread = (CAppSettings)System.Activator.CreateInstance(typeof(CAppSettings), true);
 				Assert.Equal(bUpdates, oReread.p_bCheckForUpdates);
@@ -88,17 +88,17 @@ namespace MelmeNia.Tests
 			oDoc.ApplyRoomSettings(oSettings);
 			oDoc.p_oDrawingDoc.ResetState();
 			CDrawingLayer oLayer = oDoc.GetTilesLayer(oDoc.p_oDrawingDoc.p_oSelectedDrawing);
-			CDrawObjBase[] arrTiles = { oLayer.AddDrawObj_LibraryItem(FormsAUi.Item(m_sLibrary, "red", Color.Red, 300, 200), new PointF(10300, 9900), 3f, Color.Gray),
-				oLayer.AddDrawObj_LibraryItem(FormsAUi.Item(m_sLibrary, "blue", Color.Blue, 300, 200), new PointF(10700, 9900), 3f, Color.Gray) };
+			CDrawObjBase[] arrTiles = { oLayer.AddDrawObj_LibraryItem(FormsUi.Item(m_sLibrary, "red", Color.Red, 300, 200), new PointF(10300, 9900), 3f, Color.Gray),
+				oLayer.AddDrawObj_LibraryItem(FormsUi.Item(m_sLibrary, "blue", Color.Blue, 300, 200), new PointF(10700, 9900), 3f, Color.Gray) };
 			oLayer.Select(arrTiles.ToList());
 			oDoc.p_oDrawingDoc.p_oUndoManager.Clear();
 
-			using (new FormsASettings())
+			using (new SavedSettingsFiles())
 			using (DrawObjPropertiesForm frm = new DrawObjPropertiesForm(oDoc.p_oDrawingDoc.p_oSelectedDrawing))
 			{
 				frm.Show();
-				FormsAUi.Field<RadioButton>(frm, "m_rdbObjAngle90").Checked = true;
-				FormsAUi.Click(frm, "m_btnOK");
+				FormsUi.Field<RadioButton>(frm, "m_rdbObjAngle90").Checked = true;
+				FormsUi.Click(frm, "m_btnOK");
 				Assert.Equal(DialogResult.OK, frm.DialogResult);
 			}
 			Assert.All(arrTiles, o => Assert.Equal(90f, o.p_fRotAngle));
@@ -113,14 +113,14 @@ namespace MelmeNia.Tests
 			File.WriteAllText(Path.Combine(m_sLibrary, "Maker.xml"), "<JointConfig><JointItem><Name>White</Name><Color>255,255,255</Color></JointItem>" +
 				"<JointItem><Color>1,1,1</Color></JointItem><JointItem><Name>Grey</Name><Color>128,128,128</Color></JointItem>" +
 				"<JointItem><Name>Brown</Name><Color>120,60,20</Color></JointItem></JointConfig>");
-			using (new FormsASettings())
+			using (new SavedSettingsFiles())
 			using (JointColorForm frm = new JointColorForm(m_sLibrary) { p_colColor = Color.FromArgb(128, 128, 128) })
 			{
 				frm.Show();
-				ColorListBox lbColors = FormsAUi.Field<ColorListBox>(frm, "m_lbColors");
+				ColorListBox lbColors = FormsUi.Field<ColorListBox>(frm, "m_lbColors");
 				Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), lbColors.p_colSelectedColor.ToArgb());
 				lbColors.SelectedIndex = 2;
-				FormsAUi.Click(frm, "m_btnOk");
+				FormsUi.Click(frm, "m_btnOk");
 				Assert.Equal(DialogResult.OK, frm.DialogResult);
 				Assert.Equal(Color.FromArgb(120, 60, 20).ToArgb(), frm.p_colColor.ToArgb());
 			}
@@ -129,34 +129,34 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void LibraryItem_TakesCopiedSettingsOutlineAndColour_OnOK()
 		{
-			CLibraryItem oItem = FormsAUi.Item(m_sLibrary, "red", Color.Red, 300, 200);
+			CLibraryItem oItem = FormsUi.Item(m_sLibrary, "red", Color.Red, 300, 200);
 			oItem.p_colTransparentColor = Color.Red;
-			FormsAUi.Item(m_sLibrary, "blue", Color.Blue, 600, 250);
+			FormsUi.Item(m_sLibrary, "blue", Color.Blue, 600, 250);
 
-			using (new FormsASettings())
+			using (new SavedSettingsFiles())
 			using (LibraryItemForm frm = new LibraryItemForm(oItem, m_sLibrary))
 			{
 				frm.Show();
 				// Ticking the box makes the item's kept colour transparent in the preview at once.
-				FormsAUi.Field<CheckBox>(frm, "m_chTransparency").Checked = true;
-				Assert.Equal(0, ControlsUi.Field<Bitmap>(FormsAUi.Field<OutlineView>(frm, "m_oOutline"), "m_bmpImageTransparent").GetPixel(0, 0).A);
+				FormsUi.Field<CheckBox>(frm, "m_chTransparency").Checked = true;
+				Assert.Equal(0, ControlsUi.Field<Bitmap>(FormsUi.Field<OutlineView>(frm, "m_oOutline"), "m_bmpImageTransparent").GetPixel(0, 0).A);
 				// Copy from: the browser offers the library; the user chooses the blue tile.
-				FormsAUi.With<LibraryItemBrowserForm>(b =>
+				FormsUi.With<LibraryItemBrowserForm>(b =>
 				{
-					ListView livList = FormsAUi.Field<ListView>(FormsAUi.Field<LibraryBrowser>(b, "Browser"), "livList");
+					ListView livList = FormsUi.Field<ListView>(FormsUi.Field<LibraryBrowser>(b, "Browser"), "livList");
 					livList.Items.Cast<ListViewItem>().Single(li => li.Text == "blue").Selected = true;
-					FormsAUi.Click(b, "ChooseButton");
-				}, () => FormsAUi.Click(frm, "m_btnCopy"));
-				FormsAUi.Field<TabControl>(frm, "m_tabControl").SelectedIndex = 1;
-				FormsAUi.With<LibraryItemOutlineForm>(o => { FormsAUi.Click(o, "m_btnDefaultOutline"); FormsAUi.Click(o, "m_btnOK"); },
-					() => FormsAUi.Click(frm, "m_btnEdit"));
+					FormsUi.Click(b, "ChooseButton");
+				}, () => FormsUi.Click(frm, "m_btnCopy"));
+				FormsUi.Field<TabControl>(frm, "m_tabControl").SelectedIndex = 1;
+				FormsUi.With<LibraryItemOutlineForm>(o => { FormsUi.Click(o, "m_btnDefaultOutline"); FormsUi.Click(o, "m_btnOK"); },
+					() => FormsUi.Click(frm, "m_btnEdit"));
 
 				// A transparent colour picked by the user shows at once in the preview.
-				FormsAUi.Field<CheckBox>(frm, "m_chTransparency").Checked = true;
-				ControlsUi.Invoke(FormsAUi.Field<ColorPickerEx>(frm, "m_colColor").p_cbxColorPicker, "SetUserColor", Color.Lime);
-				Assert.Equal(Color.Lime, FormsAUi.Field<OutlineView>(frm, "m_oOutline").p_colTransparentColor);
+				FormsUi.Field<CheckBox>(frm, "m_chTransparency").Checked = true;
+				ControlsUi.Invoke(FormsUi.Field<ColorPickerEx>(frm, "m_colColor").p_cbxColorPicker, "SetUserColor", Color.Lime);
+				Assert.Equal(Color.Lime, FormsUi.Field<OutlineView>(frm, "m_oOutline").p_colTransparentColor);
 
-				FormsAUi.Click(frm, "m_btnOK");
+				FormsUi.Click(frm, "m_btnOK");
 				Assert.Equal(DialogResult.OK, frm.DialogResult);
 			}
 			Assert.Equal(new SizeF(600, 250), oItem.p_szSize);
@@ -168,17 +168,17 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void LibraryItemAdvancedObj_WritesRotationAndOrderIntoTheItem_OnAccept()
 		{
-			CLibraryItem oItem = FormsAUi.Item(m_sLibrary, "red", Color.Red, 300, 200);
-			using (new FormsASettings())
+			CLibraryItem oItem = FormsUi.Item(m_sLibrary, "red", Color.Red, 300, 200);
+			using (new SavedSettingsFiles())
 			using (LibraryItemAdvancedObjForm frm = new LibraryItemAdvancedObjForm(oItem))
 			{
 				frm.Show();
-				FormsAUi.Field<NumericUpDownEx>(frm, "m_nudRotationY").p_fValue = 45;
-				FormsAUi.Field<ComboBox>(frm, "m_cmbRotationOrder").SelectedIndex = 2;
-				FormsAUi.Field<RadioButton>(frm, "m_rbCW").Checked = true;
-				FormsAUi.Click(frm, "m_btnAccept");
+				FormsUi.Field<NumericUpDownEx>(frm, "m_nudRotationY").p_fValue = 45;
+				FormsUi.Field<ComboBox>(frm, "m_cmbRotationOrder").SelectedIndex = 2;
+				FormsUi.Field<RadioButton>(frm, "m_rbCW").Checked = true;
+				FormsUi.Click(frm, "m_btnAccept");
 				Assert.Equal(DialogResult.OK, frm.DialogResult);
-				Assert.Equal(FormsAUi.Field<ComboBox>(frm, "m_cmbRotationOrder").Items[2], oItem.p_sRotationOrder);
+				Assert.Equal(FormsUi.Field<ComboBox>(frm, "m_cmbRotationOrder").Items[2], oItem.p_sRotationOrder);
 			}
 			Assert.Equal(new[] { 0f, 45f, 0f }, new[] { oItem.p_fRotationX, oItem.p_fRotationY, oItem.p_fRotationZ });
 			Assert.True(oItem.p_bOrderCW);
@@ -187,13 +187,13 @@ namespace MelmeNia.Tests
 		[Fact]
 		public void LibraryItemClipboard_OpensUnderMono_AndKeepsOKOffUntilItHasAPicture()
 		{
-			using (new FormsASettings())
+			using (new SavedSettingsFiles())
 			using (LibraryItemClipboardForm frm = new LibraryItemClipboardForm())
 			{
 				frm.Show();
 				ControlsUi.Invoke(frm, "OnActivated", System.EventArgs.Empty);
-				FormsAUi.Field<TextBox>(frm, "TextBoxFileName").Text = "pasted";
-				Assert.Equal(frm.GetClipbardFile() != string.Empty, FormsAUi.Field<Button>(frm, "OKButton").Enabled);
+				FormsUi.Field<TextBox>(frm, "TextBoxFileName").Text = "pasted";
+				Assert.Equal(frm.GetClipbardFile() != string.Empty, FormsUi.Field<Button>(frm, "OKButton").Enabled);
 			}
 		}
 	}

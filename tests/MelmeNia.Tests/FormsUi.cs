@@ -17,11 +17,11 @@ namespace MelmeNia.Tests
 	/// Helpers for the dialog tests: the settings files put back as they were, a library folder
 	/// with its MelmeNia.lib, and a dialog answered while its opener waits on it.
 	/// </summary>
-	internal sealed class FormsASettings : IDisposable
+	internal sealed class SavedSettingsFiles : IDisposable
 	{
 		private readonly Dictionary<string, byte[]> m_hFiles = new Dictionary<string, byte[]>();
 
-		public FormsASettings()
+		public SavedSettingsFiles()
 		{
 			foreach (string sFile in Directory.GetFiles(CoreUtils.GetApplicationDataFolder(), "*.xml"))
 				m_hFiles[sFile] = File.ReadAllBytes(sFile);
@@ -40,7 +40,7 @@ namespace MelmeNia.Tests
 		}
 	}
 
-	internal static class FormsAUi
+	internal static class FormsUi
 	{
 		/// <summary>A tile of the given colour stored in i_sLibrary's config, its path made as the library pane makes it (folder, '\\', file).</summary>
 		public static CLibraryItem Item(string i_sLibrary, string i_sName, Color i_col, float w, float h)
