@@ -111,7 +111,7 @@ namespace MelmeNia.Forms
 		{
 			// The title ends with the separator and the item name, added in OnLoad. Help uses only
 			// the part before it.
-			int nIndex = Text.IndexOf(cmn.t("_name_separator"));
+			int nIndex = Text.IndexOf(CommonTexts.GetText("_name_separator"));
 			if(nIndex != -1)
 			{
 				return Text.Substring(0, nIndex);
@@ -171,7 +171,7 @@ namespace MelmeNia.Forms
 
 			m_tabControl.SelectedTab = m_pageSettings;
 
-			Text += cmn.t("_name_separator") + Path.GetFileNameWithoutExtension(m_oLibraryItem.p_sItemName);
+			Text += CommonTexts.GetText("_name_separator") + Path.GetFileNameWithoutExtension(m_oLibraryItem.p_sItemName);
 
 			OnLoad(sender, e, m_oLibraryItem);
 		}
@@ -195,7 +195,7 @@ namespace MelmeNia.Forms
 			{
 				// Demo tiles are looked up by a path in which the tiles folder is replaced by the
 				// library folder token.
-				string sLibraryPath = m_oLibraryItem.p_sItemPath.Replace(sm_oAppSettings.p_sFolder_LibraryTiles, cmn.t("_library_folder"));
+				string sLibraryPath = m_oLibraryItem.p_sItemPath.Replace(sm_oAppSettings.p_sFolder_LibraryTiles, CommonTexts.GetText("_library_folder"));
 				if(DemoDefs.IsDemoTile(sLibraryPath))
 				{
 					SizeF szDemoTile = DemoDefs.GetDemoTileSize(sLibraryPath);
@@ -292,7 +292,7 @@ namespace MelmeNia.Forms
 			OnCalculatePacketArea(sender, e);
 
 			//Object
-			string sObjectPath = i_oLibraryItem.p_sObjectPath.Replace(cmn.t("_object_image_folder"), sm_oAppSettings.p_sFolder_LibraryObjects3D);
+			string sObjectPath = i_oLibraryItem.p_sObjectPath.Replace(CommonTexts.GetText("_object_image_folder"), sm_oAppSettings.p_sFolder_LibraryObjects3D);
 			m_tbPathObject.Text = sm_oAppSettings.GetFriendlyPath_Objects3D(sObjectPath);
 			// The Tag holds the full path, while the text shows the friendly path. OnOK saves the
 			// Tag.
@@ -361,7 +361,7 @@ namespace MelmeNia.Forms
 			//Demoware restrictions
 			if(RegistrationManager.sp_bDemoMode && m_oLibraryItem.p_eItemType == CLibraryItem.EItemType.eTile)
 			{
-				string sLibraryPath = m_oLibraryItem.p_sItemPath.Replace(sm_oAppSettings.p_sFolder_LibraryTiles, cmn.t("_library_folder"));
+				string sLibraryPath = m_oLibraryItem.p_sItemPath.Replace(sm_oAppSettings.p_sFolder_LibraryTiles, CommonTexts.GetText("_library_folder"));
 				if(DemoDefs.IsDemoTile(sLibraryPath))
 				{
 					SizeF szDemoTile = DemoDefs.GetDemoTileSize(sLibraryPath);
@@ -428,7 +428,7 @@ namespace MelmeNia.Forms
 			m_oLibraryItem.p_sObjectPath = (string)m_tbPathObject.Tag;
 
 			//Relative path transformation needed for project sharing
-			m_oLibraryItem.ChangeRootPath_Object(sm_oAppSettings.p_sFolder_LibraryObjects3D, cmn.t("_object_image_folder"));
+			m_oLibraryItem.ChangeRootPath_Object(sm_oAppSettings.p_sFolder_LibraryObjects3D, CommonTexts.GetText("_object_image_folder"));
 
 			// An empty object path means the item is rendered from its image.
 			if(m_tbPathObject.Text == string.Empty)
@@ -640,13 +640,13 @@ namespace MelmeNia.Forms
 		{
 			if(m_rdImageAsObject.Checked)
 			{
-				m_lblDistance.Text = ResourceManagerEx.GetString("CadData_Library_Moveup") + cmn.t("_name_separator");
-				m_lblOffset.Text = ResourceManagerEx.GetString("CadData_Library_ImageReplacement3D") + cmn.t("_name_separator");
+				m_lblDistance.Text = ResourceManagerEx.GetString("CadData_Library_Moveup") + CommonTexts.GetText("_name_separator");
+				m_lblOffset.Text = ResourceManagerEx.GetString("CadData_Library_ImageReplacement3D") + CommonTexts.GetText("_name_separator");
 			}
 			else
 			{
-				m_lblDistance.Text = ResourceManagerEx.GetString("CadData_Library_Distance") + cmn.t("_name_separator");
-				m_lblOffset.Text = ResourceManagerEx.GetString("CadData_Library_Offset") + cmn.t("_name_separator");
+				m_lblDistance.Text = ResourceManagerEx.GetString("CadData_Library_Distance") + CommonTexts.GetText("_name_separator");
+				m_lblOffset.Text = ResourceManagerEx.GetString("CadData_Library_Offset") + CommonTexts.GetText("_name_separator");
 			}
 
 			//Fixed Order Objects

@@ -6,9 +6,9 @@ namespace MelmeNia.UI
 	/// Fixed texts of the library item form: the separator between a title and a name, and the
 	/// markers that stand for the tiles and 3D-objects library folders in stored paths.
 	/// </summary>
-	public static class cmn
+	public static class CommonTexts
 	{
-		public static string t(string i_sKey)
+		public static string GetText(string i_sKey)
 		{
 			switch (i_sKey)
 			{
