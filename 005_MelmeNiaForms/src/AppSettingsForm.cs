@@ -511,20 +511,21 @@ namespace MelmeNia.Forms {
         }
 
         /// <summary>
-        /// The shell opens a folder on Windows; elsewhere xdg-open does.
+        /// The shell opens a folder on Windows; elsewhere xdg-open does, with the folder setting's
+        /// '\\' turned into the platform's separator.
         /// </summary>
         private static void OpenFolder(string i_sFolder) {
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 Process.Start(i_sFolder);
             else
-                Process.Start("xdg-open", "\"" + i_sFolder + "\"");
+                Process.Start("xdg-open", "\"" + i_sFolder.Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\"");
         }
 
         private void OnOpenFolder_LibraryObjects(object sender, EventArgs e) {
             try {
                 // The shell opens the folder in the file manager (explorer on Windows, xdg-open
                 // under Mono). Failures are only logged.
-                OpenFolder(tbFolder_LibraryObjects.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryObjects.Text);
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -533,7 +534,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryObjects3D(object sender, EventArgs e) {
             try {
-                OpenFolder(tbFolder_LibraryObjects3D.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryObjects3D.Text);
             }
             catch (System.Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -542,7 +543,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryTiles(object sender, EventArgs e) {
             try {
-                OpenFolder(tbFolder_LibraryTiles.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryTiles.Text);
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
@@ -551,7 +552,7 @@ namespace MelmeNia.Forms {
 
         private void OnOpenFolder_LibraryJoints(object sender, EventArgs e) {
             try {
-                OpenFolder(tbFolder_LibraryJoints.Text.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                OpenFolder(tbFolder_LibraryJoints.Text);
             }
             catch (Exception ex) {
                 LogEx.Log(ex.ToString());
