@@ -763,8 +763,7 @@ public class LibraryBrowser : UserControl
 		if ( !sLibraryFolder.StartsWith ( m_sLibraryFolder_Base ) )
 			return;
 
-		m_sLibraryFolder = sLibraryFolder;
-		ReloadLibrary ( m_sLibraryFolder );
+		ReloadLibrary ( sLibraryFolder );
 	}
 
 	/// <summary>
