@@ -59,6 +59,8 @@ namespace MelmeNia.Components
 
         private void _SetItems(List<string> i_liItems)
         {
+            // Copied first: the list may be the one GetItems handed out, cleared below.
+            i_liItems = new List<string>(i_liItems);
             m_liUsingList.Clear();
 
             int nCount = Math.Min(i_liItems.Count, m_nMaxItemsCount);

@@ -69,6 +69,9 @@ namespace MelmeNia.Tests
 			oMRU.RemoveItem("missing");
 			Assert.Equal(new[] { "f", "e", "c" }, oMRU.GetItems());
 			Assert.Equal(2, nChanges);
+			// The list handed out, handed back
+			oMRU.SetItems(oMRU.GetItems());
+			Assert.Equal(new[] { "f", "e", "c" }, oMRU.GetItems());
 		}
 
 		[Fact]
