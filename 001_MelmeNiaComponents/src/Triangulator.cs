@@ -21,10 +21,13 @@ namespace MelmeNia.Components
       if (i_liVerticesToTriangulate == null || i_liVerticesToTriangulate.Count < 3)
         return false;
 
-      CPolygon polygon = new CPolygon(i_liVerticesToTriangulate);
       // Each pass builds a fresh polygon from the remaining vertices, so the input list is never
-      // modified.
-      List<CVertex2D> currentVertices = i_liVerticesToTriangulate;
+      // modified. Clockwise input is reversed into the counter-clockwise order that the convexity
+      // test assumes.
+      List<CVertex2D> currentVertices = new List<CVertex2D>(i_liVerticesToTriangulate);
+      if (MathUtils.GetPolygonArea(currentVertices.ConvertAll(v => v.p_ptVertex).ToArray(), false) < 0f)
+        currentVertices.Reverse();
+      CPolygon polygon = new CPolygon(currentVertices);
       CVertex2D earVertex = polygon.FindEar(i_fCollinearPrecision);
       while (earVertex != null)
       {

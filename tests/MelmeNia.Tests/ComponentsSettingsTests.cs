@@ -81,20 +81,26 @@ namespace MelmeNia.Tests
 			foreach (PointF pt in new[] { new PointF(0, 0), new PointF(2, 0), new PointF(2, 1), new PointF(1, 1), new PointF(1, 2), new PointF(0, 2) })
 				liL.Add(new Triangulator.CVertex2D(pt.X, pt.Y));
 
-			Assert.True(Triangulator.Process(liL, 0.001f, out var liTriangles));
-			Assert.Equal(12, liTriangles.Count);
-			float fArea = 0;
-			for (int i = 0; i < liTriangles.Count; i += 3)
+			var liClockwise = new System.Collections.Generic.List<Triangulator.CVertex2D>(liL);
+			liClockwise.Reverse();
+			// Counter-clockwise and clockwise alike
+			foreach (var liPolygon in new[] { liL, liClockwise })
 			{
-				var a = liTriangles[i]; var b = liTriangles[i + 1]; var c = liTriangles[i + 2];
-				float fTriangle = ((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2;
-				Assert.True(fTriangle > 0);
-				fArea += fTriangle;
+				Assert.True(Triangulator.Process(liPolygon, 0.001f, out var liTriangles));
+				Assert.Equal(12, liTriangles.Count);
+				float fArea = 0;
+				for (int i = 0; i < liTriangles.Count; i += 3)
+				{
+					var a = liTriangles[i]; var b = liTriangles[i + 1]; var c = liTriangles[i + 2];
+					float fTriangle = ((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2;
+					Assert.True(fTriangle > 0);
+					fArea += fTriangle;
+				}
+				Assert.Equal(3f, fArea, 4);
 			}
-			Assert.Equal(3f, fArea, 4);
 
-			Assert.False(Triangulator.Process(liL.GetRange(0, 2), 0.001f, out liTriangles));
-			Assert.Empty(liTriangles);
+			Assert.False(Triangulator.Process(liL.GetRange(0, 2), 0.001f, out var liNone));
+			Assert.Empty(liNone);
 		}
 	}
 }
