@@ -1261,11 +1261,7 @@ namespace MelmeNia.Data
             RectangleF rcSelection = new RectangleF( float.MaxValue, float.MaxValue, float.MinValue, float.MinValue );
             foreach( CDrawObjBase oDrawObj in m_liSelectedObjects )
             {
-                CDrawObjLibraryItem oDrawObjLibItem = ( oDrawObj as CDrawObjLibraryItem );
-                if( oDrawObjLibItem == null )
-                    continue;
-
-                rcSelection = RectangleF.Union( rcSelection, oDrawObjLibItem.p_rcBoundingBoxExact );
+                rcSelection = RectangleF.Union( rcSelection, oDrawObj.p_rcBoundingBoxExact );
             } //foreach
 
             //get selections bounding box's median point
@@ -1307,14 +1303,10 @@ namespace MelmeNia.Data
 
             foreach( CDrawObjBase oDrawObj in m_liSelectedObjects )
             {
-                CDrawObjLibraryItem oDrawObjLibItem = ( oDrawObj as CDrawObjLibraryItem );
-                if( oDrawObjLibItem == null )
-                    continue;
-
-                CDrawObjBase oMementoObj = oDrawObjLibItem.SaveToMementoObj( null );
+                CDrawObjBase oMementoObj = oDrawObj.SaveToMementoObj( null );
                 oUndoStep.AddMementoObject( oMementoObj );
 
-                oDrawObjLibItem.MoveByOffset( ptOffset );
+                oDrawObj.MoveByOffset( ptOffset );
             } //foreach
 
             p_oDrawing.p_oDrawingDoc.p_oUndoManager.PushUndoStep( oUndoStep );

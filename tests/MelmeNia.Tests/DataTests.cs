@@ -134,13 +134,14 @@ namespace MelmeNia.Tests
 			Assert.Equal(oA.p_rcBoundingBoxExact, Live(oLayer).First().p_rcBoundingBoxExact);
 			Assert.Same(oB, Live(oLayer).Last());
 
-			// Centring skips the shapes that are not library items
+			// Centring moves the whole selection, shapes that are not library items too
 			CDrawObjBase oSnap = oLayer.AddDrawObj(EDrawObjType.eSnap, new PointF(10400, 10800), new SizeF(50, 50), 0, null, 0, Color.Black);
 			oLayer.Select(new[] { oB, oSnap }.ToList());
+			PointF ptSnapToB = new PointF(oB.p_rcBoundingBoxExact.X - oSnap.p_rcBoundingBoxExact.X, oB.p_rcBoundingBoxExact.Y - oSnap.p_rcBoundingBoxExact.Y);
 			oDrawingDoc.CenterSelectedObjects(ECenterMode.eBoth);
-			RectangleF rcB = oB.p_rcBoundingBoxExact;
-			AssertNear(oDrawingDoc.p_oSelectedDrawing.p_ptMidPoint, new PointF(rcB.X + rcB.Width / 2, rcB.Y + rcB.Height / 2));
-			Assert.Equal(new PointF(10400, 10800), oSnap.p_rcBoundingBoxExact.Location);
+			RectangleF rcBoth = RectangleF.Union(oB.p_rcBoundingBoxExact, oSnap.p_rcBoundingBoxExact);
+			AssertNear(oDrawingDoc.p_oSelectedDrawing.p_ptMidPoint, new PointF(rcBoth.X + rcBoth.Width / 2, rcBoth.Y + rcBoth.Height / 2));
+			AssertNear(ptSnapToB, new PointF(oB.p_rcBoundingBoxExact.X - oSnap.p_rcBoundingBoxExact.X, oB.p_rcBoundingBoxExact.Y - oSnap.p_rcBoundingBoxExact.Y));
 
 			oLayer.Select(new[] { (CDrawObjBase)oB }.ToList());
 			oDrawingDoc.CopySelectedObjects();
