@@ -1027,9 +1027,38 @@ namespace MelmeNia.Core
                 currentPolyPoint.NextClip = nextPolyPoint;
             }
 
+            // Polygons that do not cross lie apart or one inside the other, which the first point
+            // of each tells: the result is then made of the whole polygons. A clip inside the
+            // subject would be a hole, which a list of outlines cannot hold, so subtraction keeps
+            // the subject whole.
+            if (dicClipSubjectNodesPoints.Count == 0 && arrSubjectPoints.Length >= 3 && arrClipPoints.Length >= 3)
+            {
+                List<PointF[]> lstWholePoints = new List<PointF[]>();
+                using (GraphicsPath oSubjectPath = new GraphicsPath(), oClipPath = new GraphicsPath())
+                {
+                    oSubjectPath.AddPolygon(arrSubjectPoints);
+                    oClipPath.AddPolygon(arrClipPoints);
+                    bool bSubjectInClip = oClipPath.IsVisible(arrSubjectPoints[0]);
+                    bool bClipInSubject = oSubjectPath.IsVisible(arrClipPoints[0]);
+
+                    if (i_eClippingType == EClippingType.eIntersection)
+                    {
+                        if (bSubjectInClip || bClipInSubject)
+                            lstWholePoints.Add(GetValidPointsArray(bSubjectInClip ? i_arrSubjectPoints : i_arrClipPoints));
+                    }
+                    else
+                    {
+                        if (!bSubjectInClip)
+                            lstWholePoints.Add(GetValidPointsArray(i_arrSubjectPoints));
+                        if (i_eClippingType == EClippingType.eUnion && !bClipInSubject)
+                            lstWholePoints.Add(GetValidPointsArray(i_arrClipPoints));
+                    }
+                }
+                return lstWholePoints;
+            }
+
             // Only intersection nodes carry a Type. Plain vertices keep eNone, so traces always
-            // start at an intersection of the chosen entry kind. If the polygons do not cross, the
-            // result is an empty list.
+            // start at an intersection of the chosen entry kind.
             List<PolyNode> unVisitEntryQueue = new List<PolyNode>();
 
             for (int ii = 0; ii < lstSubjectPolyPoly.Count; ii++)

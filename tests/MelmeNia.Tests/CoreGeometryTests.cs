@@ -51,6 +51,20 @@ namespace MelmeNia.Tests
 			AssertNear(P(5, 5, 95, 5, 95, 35, 35, 35, 35, 95, 5, 95), MathUtils.WidenPathPoints(arrL, -10));
 		}
 
+		// Outlines that do not cross: apart, or one inside the other
+		[Fact]
+		public void ClipPolygon_OutlinesThatDoNotCross_GiveTheWholePolygons()
+		{
+			PointF[] arrBig = P(0, 0, 100, 0, 100, 100, 0, 100), arrInner = P(40, 40, 60, 40, 60, 60, 40, 60), arrApart = P(200, 0, 210, 0, 210, 10, 200, 10);
+
+			Assert.Equal(arrInner, Assert.Single(MathUtils.ClipPolygon(MathUtils.EClippingType.eIntersection, arrInner, arrBig, 0)));
+			Assert.Empty(MathUtils.ClipPolygon(MathUtils.EClippingType.eIntersection, arrBig, arrApart, 0));
+			Assert.Equal(arrBig, Assert.Single(MathUtils.ClipPolygon(MathUtils.EClippingType.eSubtract, arrBig, arrApart, 0)));
+			Assert.Empty(MathUtils.ClipPolygon(MathUtils.EClippingType.eSubtract, arrInner, arrBig, 0));
+			Assert.Equal(new[] { arrBig, arrApart }, MathUtils.ClipPolygon(MathUtils.EClippingType.eUnion, arrBig, arrApart, 0));
+			Assert.Equal(arrBig, Assert.Single(MathUtils.ClipPolygon(MathUtils.EClippingType.eUnion, arrInner, arrBig, 0)));
+		}
+
 		[Fact]
 		public void LibraryTile_WithJoint_OutlineIsTheFaceWidenedByHalfTheJointEachSide()
 		{

@@ -122,6 +122,20 @@ namespace MelmeNia.Tests
 			Assert.Equal(3, Regex.Matches(sHtml, "display:none").Count);
 		}
 
+		[Fact]
+		public void TilesReport_TileLyingWhollyOnAnother_IsWarnedOfAsIntersecting()
+		{
+			CRoomDocument oDoc = Room(3000, 4000, 2200);
+			CDrawingLayer oTiles = oDoc.GetTilesLayer(Wall(oDoc));
+			Put(oDoc, oTiles, Item(CLibraryItem.EItemType.eTile, "a_big", 400, 250, false, 1, 3), 100, 100);
+			Put(oDoc, oTiles, Item(CLibraryItem.EItemType.eTile, "b_small", 100, 100, false, 1, 3), 200, 150);
+
+			string sHtml = Report(w => new CReportTiles(oDoc, w).GetHtmlReport);
+
+			Assert.EndsWith("<td align=\"center\">1</td></tr>", Row(sHtml, "a_big"));
+			Assert.Contains("(1) " + ResourceManagerEx.GetString("WARNING_TILE_INTERSECTION"), sHtml);
+		}
+
 		// A new room in demo mode: 1400 x 1800, 2200 high
 		[Fact]
 		public void PlanesReport_DemoRoom_GivesEachWallTheirSumAndTheFloor()
