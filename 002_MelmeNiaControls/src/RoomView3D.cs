@@ -215,11 +215,6 @@ namespace MelmeNia.Controls
             {
                 liVertices.Add(new Triangulator.CVertex2D(ptVertex.X, ptVertex.Y));
             }
-            // The triangulator takes the vertices counter-clockwise.
-            if (MathUtils.GetPolygonArea(i_arrPolygon, false) < 0f)
-            {
-                liVertices.Reverse();
-            }
 
             List<Triangulator.CVertex2D> liTriangles;
             Triangulator.Process(liVertices, 0.0001f, out liTriangles);
